@@ -94,7 +94,7 @@ public class GiftCodeUI : MonoBehaviour
     {
         playerSaveData = LocalDataMgr.Instance.LoadPlayerData();
         GameMgr.Instance.ShowInter(1f);
-        GameMgr.Instance.ByChipingLerp(value: false);
+        GameMgr.Instance.ByChipingLerp(false);
     }
 
     /// <summary>

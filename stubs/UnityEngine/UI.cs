@@ -1,0 +1,193 @@
+// Stand-in for Unity's UI (UnityEngine.UI), its events (UnityEngine.Events) and its event system
+// interfaces (UnityEngine.EventSystems): plain components that hold their values, nothing drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    /// <summary>Listeners run in order; one that throws is logged and the others still run.</summary>
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] internal readonly List<Delegate> calls = new List<Delegate>();
+        public void RemoveAllListeners() => calls.Clear();
+        public int GetPersistentEventCount() => 0;
+        /// <summary>Stand-in only (not in Unity): how many listeners were added at run time.</summary>
+        public int Count => calls.Count;
+
+        protected void Each<T>(Action<T> call) where T : Delegate
+        {
+            foreach (T d in calls.ToArray())
+            {
+                try { call(d); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => calls.Add(call);
+        public void RemoveListener(UnityAction call) => calls.Remove(call);
+        public void Invoke() => Each<UnityAction>(d => d());
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
+        public void Invoke(T0 arg0) => Each<UnityAction<T0>>(d => d(arg0));
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left, Right, Middle }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public InputButton button { get; set; }
+        public int clickCount { get; set; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform => (RectTransform)transform;
+    }
+
+    public class Text : Graphic
+    {
+        public string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+    }
+
+    public class Image : Graphic
+    {
+        private float _fill = 1f;
+        public Sprite sprite { get; set; }
+        public float fillAmount { get => _fill; set => _fill = Math.Clamp(value, 0f, 1f); }
+        /// <summary>The size of the sprite's rectangle, when there is a sprite.</summary>
+        public void SetNativeSize()
+        {
+            if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+        }
+    }
+
+    public abstract class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        /// <summary>Listeners added at run time; a clone gets an empty one (as Unity copies persistent listeners only).</summary>
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        private float _min, _max = 1f, _value;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float minValue { get => _min; set { _min = value; this.value = _value; } }
+        public float maxValue { get => _max; set { _max = value; this.value = _value; } }
+        /// <summary>Kept within minValue..maxValue; onValueChanged when it changes.</summary>
+        public float value
+        {
+            get => _value;
+            set
+            {
+                float v = Math.Clamp(value, _min, Math.Max(_min, _max));
+                if (v == _value) return;
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content { get; set; }
+        public float verticalNormalizedPosition { get; set; } = 1f;
+        public void OnBeginDrag(PointerEventData eventData) { }
+        public void OnDrag(PointerEventData eventData) { }
+        public void OnEndDrag(PointerEventData eventData) { }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        private string _text = "";
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public int characterLimit { get; set; }
+        /// <summary>Cut to characterLimit (when set); onValueChanged when it changes.</summary>
+        public string text
+        {
+            get => _text;
+            set
+            {
+                string v = value ?? "";
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (v == _text) return;
+                _text = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class Outline : UIBehaviour
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+    }
+}
