@@ -9,12 +9,36 @@ public class StartTests
         {
             string output = game.Play("screen\ntap GameRoot/Canvas/LoginPage/Access\nscreen\n");
             Assert.Contains("[page] Advice", output);
+            Assert.Contains("[page] Loading", output);
             Assert.Contains("[page] LoginPage", output);
             Assert.Contains("GameRoot/Canvas/LoginPage/TextBox/Version: 当前版本：v1.1.5", output);
             Assert.Contains("[button] GameRoot/Canvas/LoginPage/Access", output);
+            Assert.Contains("[button] GameRoot/Canvas/LoginPage/Strengthen", output);
+            Assert.Contains("[button] GameRoot/Canvas/LoginPage/GiftBtn", output);
             Assert.Contains("[button] GameRoot/Canvas/LoginPage/ChoseWorldBg/ChoseBtn", output);
             Assert.True(game.Has("Config.dat") && game.Has("Player.sav"));
-            Assert.Contains("\"PlayingNum\":0", game.Read("ChoseWorld.sav").Replace(" ", ""));
+            Assert.Equal(2, LitJson.JsonMapper.ToObject(game.Read("FriendsShip.sav"))["friendsList"].Count);
+            LitJson.JsonData chose = LitJson.JsonMapper.ToObject(game.Read("ChoseWorld.sav"));
+            Assert.Equal("5 0 5", chose["choseWorldNum"] + " " + chose["PlayingNum"] + " " + chose["advGiveNum"]);
+        }
+    }
+
+    [Fact]
+    public void AStartAfterTheSavedDayResetsTheDailyCounts()
+    {
+        using (GameRun game = new GameRun())
+        {
+            game.Play("");
+            game.Write("Player.sav", game.Read("Player.sav").Replace("\"resetUnmber\":1", "\"resetUnmber\":0")
+                .Replace("\"upDateTalentsCount\":0", "\"upDateTalentsCount\":7")
+                .Replace(LitJson.JsonMapper.ToObject(game.Read("Player.sav"))["upDateTime"].ToString(), "01/01/2020 00:00:00"));
+            game.Write("ChoseWorld.sav", "{\"choseWorldNum\":5,\"PlayingNum\":0,\"advGiveNum\":0}");
+            game.Play("");
+            LitJson.JsonData player = LitJson.JsonMapper.ToObject(game.Read("Player.sav"));
+            Assert.Equal(1, (int)player["resetUnmber"]);
+            Assert.Equal(0, (int)player["upDateTalentsCount"]);
+            Assert.NotEqual("01/01/2020 00:00:00", player["upDateTime"].ToString());
+            Assert.Equal(5, (int)LitJson.JsonMapper.ToObject(game.Read("ChoseWorld.sav"))["advGiveNum"]);
         }
     }
 }
