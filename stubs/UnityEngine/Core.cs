@@ -35,32 +35,22 @@ namespace UnityEngine
             if (obj is null) return;
             EngineLoop.pendingDestroy.Add((obj, EngineLoop.time + t));
         }
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-        public static void DontDestroyOnLoad(Object target) { }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var root in EngineLoop.roots.ToArray())
-                foreach (var c in root.InChildren(false))
-                    if (c is T t) return t;
-            return null;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, Quaternion.identity, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, Quaternion.identity, false);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Clone(original, parent, null, Quaternion.identity, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, rotation, false);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, rotation, false);
-        public static Object Instantiate(Object original) => Clone(original, null, null, Quaternion.identity, false);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, Quaternion.identity, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, rotation, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, position, rotation, false);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, false);
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Clone(original, parent, null, instantiateInWorldSpace);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, false);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, false);
+        public static Object Instantiate(Object original) => Clone(original, null, null, false);
+        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, false);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, false);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, position, false);
 
         /// <summary>
         /// Clones the tree with its components; fields as Unity's serializer copies them, references
         /// into the tree pointed at the clone's own; then Awake/OnEnable if active in the hierarchy.
+        /// The rotation is not kept (nothing reads it).
         /// </summary>
-        private static Object Clone(Object original, Transform parent, Vector3? position, Quaternion rotation, bool worldSpace)
+        private static Object Clone(Object original, Transform parent, Vector3? position, bool worldSpace)
         {
             if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -77,7 +67,7 @@ namespace UnityEngine
                 if (pair.Key is Component sc && !(sc is Transform)) Serial.CopyFields(sc, (Component)pair.Value, map);
             Transform t = clone.transform;
             t.Attach(parent);
-            if (position.HasValue) { t.position = position.Value; t.localRotation = rotation; }
+            if (position.HasValue) t.position = position.Value;
             else if (parent is null || worldSpace) t.position = src.transform.position;
             foreach (var c in clone.InChildren(true))
                 if (c is MonoBehaviour mb) EngineLoop.behaviours.Add(mb);
@@ -87,7 +77,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name, false) { _activeSelf = src._activeSelf, tag = src.tag };
+            var go = new GameObject(src.name, false) { _activeSelf = src._activeSelf };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.CopyLocal(src.transform);
@@ -115,12 +105,7 @@ namespace UnityEngine
         internal bool _activeSelf = true, hidden;
         private readonly Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool root)
         {
             this.name = name;
@@ -131,9 +116,6 @@ namespace UnityEngine
 
         public Transform transform => _transform;
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy
         {
@@ -185,21 +167,8 @@ namespace UnityEngine
                 && typeof(Component).IsAssignableFrom(type);
             return blank ? AddComponent(type) : null;
         }
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = comps.OfType<T>().FirstOrDefault();
-            return component != null;
-        }
+        /// <summary>The attached components of the type; adds nothing.</summary>
         public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().ToArray();
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _transform; t != null; t = t._parent)
-                foreach (var c in t._go.comps)
-                    if (c is T found) return found;
-            return default;
-        }
 
         internal IEnumerable<Component> InChildren(bool includeInactive)
         {
@@ -233,15 +202,7 @@ namespace UnityEngine
         public GameObject gameObject => _go;
         public Transform transform => _go?.transform;
         public override string name { get => _go?.name; set { if (_go != null) _go.name = value; } }
-        public string tag { get => _go.tag; set => _go.tag = value; }
-        public bool CompareTag(string t) => _go.tag == t;
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -257,18 +218,15 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) EngineLoop.Refresh(mb);
             }
         }
-        public bool isActiveAndEnabled => _enabled && _go != null && _go.activeInHierarchy;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
         /// <summary>World position: the sum of the local positions up the chain (scale ignored).</summary>
         public Vector3 position
         {
@@ -276,22 +234,10 @@ namespace UnityEngine
             set => localPosition = _parent is null ? value : value - _parent.position;
         }
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-        public Vector3 TransformPoint(Vector3 p) => p + position;
 
-        public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
+        public Transform parent => _parent;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => _parent is null ? EngineLoop.roots.IndexOf(_go) : _parent.children.IndexOf(this);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent is null) return;
-            _parent.children.Remove(this);
-            _parent.children.Insert(Math.Clamp(index, 0, _parent.children.Count), this);
-        }
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -334,32 +280,21 @@ namespace UnityEngine
         {
             localPosition = src.localPosition;
             localScale = src.localScale;
-            localRotation = src.localRotation;
         }
     }
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
 
         internal override void CopyLocal(Transform src)
         {
             base.CopyLocal(src);
             if (src is RectTransform r)
             {
-                sizeDelta = r.sizeDelta; anchorMin = r.anchorMin; anchorMax = r.anchorMax;
-                pivot = r.pivot; offsetMin = r.offsetMin; offsetMax = r.offsetMax;
+                sizeDelta = r.sizeDelta;
+                offsetMin = r.offsetMin;
             }
         }
     }
@@ -393,12 +328,9 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = EngineLoop.time + time, rate = repeatRate, frame = EngineLoop.frame });
-        public void CancelInvoke() => EngineLoop.invokes.ForEach(i => { if (i.owner == this) i.cancelled = true; });
-        public void CancelInvoke(string methodName) => EngineLoop.invokes.ForEach(i => { if (i.owner == this && i.method == methodName) i.cancelled = true; });
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Any(i => i.owner == this && i.method == methodName && !i.cancelled);
+        /// <summary>The method (by name, any access) after time seconds of game time, even if disabled.</summary>
+        public void Invoke(string methodName, float time)
+            => EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = EngineLoop.time + time, frame = EngineLoop.frame });
     }
 
     public class YieldInstruction { }
@@ -431,31 +363,14 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = EngineLoop.time + time; }
         public override bool keepWaiting => EngineLoop.time + 1e-6 < until;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public static class Time
     {
         public static float time => (float)EngineLoop.time;
         public static float deltaTime => (float)EngineLoop.FrameTime;
-        public static float unscaledDeltaTime => (float)EngineLoop.FrameTime;
-        public static float unscaledTime => (float)EngineLoop.time;
-        public static float realtimeSinceStartup => (float)EngineLoop.time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => EngineLoop.frame;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -479,7 +394,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<(Object obj, double due)> pendingDestroy = new List<(Object, double)>();
-        internal static readonly List<Action> posted = new List<Action>();
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         private static HashSet<KeyCode> keysPending = new HashSet<KeyCode>();
         private static int eofSerial;
@@ -489,14 +403,14 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public double due, rate;
+            public double due;
             public int frame;
             public bool cancelled;
         }
 
         public static Vector3 MousePosition { get; set; }
         public static bool HasQuit => quitRequested;
-        public static IReadOnlyList<GameObject> Roots => roots.Where(r => !r.destroyed).ToArray();
+        public static IReadOnlyList<GameObject> Roots => roots.ToArray();
 
         public static string PathOf(Transform t)
         {
@@ -527,7 +441,7 @@ namespace UnityEngine
             for (int i = 0; i < n && !quitRequested; i++) Step();
         }
 
-        /// <summary>One frame: Start, Update, coroutines, Invokes, tweens, LateUpdate, end-of-frame coroutines, Destroys.</summary>
+        /// <summary>One frame: Start, Update, coroutines, Invokes, tweens, end-of-frame coroutines, Destroys.</summary>
         public static void Step()
         {
             if (quitRequested) return;
@@ -545,14 +459,9 @@ namespace UnityEngine
                 if (!mb.started) DoStart(mb);
                 if (mb.enabledState && !mb.destroyed) Call(mb, "Update");
             }
-            var actions = posted.ToArray();
-            posted.Clear();
-            foreach (var a in actions) Safe(a);
             ResumeCoroutines(false);
             RunInvokes();
             DG.Tweening.DOTween.Advance(FrameTime);
-            foreach (var mb in behaviours.ToArray())
-                if (mb.enabledState && !mb.destroyed && mb.started) Call(mb, "LateUpdate");
             ResumeCoroutines(true);
             foreach (var p in pendingDestroy.Where(p => p.due <= time + 1e-6).ToArray())
             {
@@ -565,15 +474,11 @@ namespace UnityEngine
             if (quitRequested) Quit();
         }
 
-        /// <summary>OnApplicationFocus(focus), and OnApplicationPause(!focus), on the active scripts.</summary>
+        /// <summary>OnApplicationFocus(focus) on the active scripts.</summary>
         public static void Focus(bool focus)
         {
             foreach (var mb in behaviours.ToArray())
-            {
-                if (!mb.enabledState || mb.destroyed) continue;
-                Call(mb, "OnApplicationFocus", focus);
-                Call(mb, "OnApplicationPause", !focus);
-            }
+                if (mb.enabledState && !mb.destroyed) Call(mb, "OnApplicationFocus", focus);
         }
 
         /// <summary>OnApplicationQuit on the active scripts, once.</summary>
@@ -583,14 +488,6 @@ namespace UnityEngine
             quitDone = true;
             foreach (var mb in behaviours.ToArray())
                 if (mb.enabledState && !mb.destroyed) Call(mb, "OnApplicationQuit");
-        }
-
-        internal static void Post(Action a) => posted.Add(a);
-
-        internal static void Safe(Action a)
-        {
-            try { a(); }
-            catch (Exception e) { Debug.LogException(e); }
         }
 
         private static void DoStart(MonoBehaviour mb)
@@ -670,7 +567,7 @@ namespace UnityEngine
                 }
                 if (mb.awoken) Call(mb, "OnDestroy");
                 StopCoroutines(mb);
-                mb.CancelInvoke();
+                invokes.ForEach(i => i.cancelled |= i.owner == mb);
             }
             c.destroyed = true;
         }
@@ -740,8 +637,7 @@ namespace UnityEngine
             {
                 if (inv.cancelled || inv.due > time + 1e-6 || inv.frame >= frame) continue;
                 if (inv.owner.destroyed) { inv.cancelled = true; continue; }
-                if (inv.rate > 0) inv.due += inv.rate;
-                else inv.cancelled = true;
+                inv.cancelled = true;
                 if (!CallMethod(inv.owner, inv.method, true, Array.Empty<object>()))
                     Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
             }

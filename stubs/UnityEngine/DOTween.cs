@@ -110,7 +110,7 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         private static float Lerp(float a, float b, float t) => a + (b - a) * t;
-        private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => Vector3.LerpUnclamped(a, b, t);
+        private static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
             => DOTween.Add(target, () => target.color.a, a => target.color = new Color(target.color.r, target.color.g, target.color.b, a), endValue, duration, Lerp);

@@ -61,7 +61,6 @@ namespace UnityEngine
         }
 
         public static T FromJson<T>(string json) => (T)Read(Parse(json), typeof(T), Activator.CreateInstance(typeof(T), true), 0);
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Read(Parse(json), objectToOverwrite.GetType(), objectToOverwrite, 0);
 
         private static JObject Parse(string json)
         {
@@ -130,16 +129,11 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset(string text) { this.text = text; }
+        internal TextAsset(string text) { this.text = text; }
         public string text { get; }
     }
 
-    public class Texture2D : Object
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public int width { get; }
-        public int height { get; }
-    }
+    public class Texture2D : Object { }
 
     public class Sprite : Object
     {
@@ -158,7 +152,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { Chinese = 6, English = 10, Unknown = 42, ChineseSimplified = 40, ChineseTraditional = 41 }
 
@@ -243,7 +237,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private static Camera _main;
-        public static Camera main => _main ??= new GameObject("Main Camera", false) { hidden = true, tag = "MainCamera" }.AddComponent<Camera>();
+        public static Camera main => _main ??= new GameObject("Main Camera", false) { hidden = true }.AddComponent<Camera>();
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
     }
 
@@ -274,7 +268,6 @@ namespace UnityEngine
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
@@ -301,7 +294,6 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
@@ -321,7 +313,6 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static float Distance(Vector3 a, Vector3 b)
             => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 
@@ -354,34 +345,21 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
         [field: NonSerialized] public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
     }
 
-    /// <summary>No animation: remembers the state played and the parameters set.</summary>
+    /// <summary>No animation: remembers the state last played.</summary>
     public class Animator : Behaviour
     {
-        [NonSerialized] private readonly System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
-        public float speed { get; set; } = 1f;
         public string playedState { get; private set; }
         public void Play(string stateName) => playedState = stateName;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void SetBool(string name, bool value) => parameters[name] = value;
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled { get; set; } = true;
-    }
-
-    public class TrailRenderer : Renderer
+    public class TrailRenderer : Component
     {
         public float time { get; set; } = 5f;
-        public void Clear() { }
     }
 }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 }
 
@@ -28,7 +27,6 @@ namespace UnityEngine.Networking
     public abstract class DownloadHandler : IDisposable
     {
         internal byte[] bytes;
-        public byte[] data => bytes;
         /// <summary>UTF-8 (a byte order mark left out); "" when nothing came.</summary>
         public string text => bytes == null ? "" : new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd();
         public void Dispose() { }
@@ -39,7 +37,6 @@ namespace UnityEngine.Networking
     public abstract class UploadHandler : IDisposable
     {
         internal byte[] bytes;
-        public byte[] data => bytes;
         public void Dispose() { }
     }
 
@@ -80,7 +77,6 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public ulong downloadedBytes { get; private set; }
         public float downloadProgress => isDone ? 1f : 0f;
 
@@ -132,14 +128,13 @@ namespace UnityEngine.Networking
                     Fail("Cannot connect to destination host");
                     return null;
                 }
-                responseCode = 200;
                 result = Result.Success;
                 return File.ReadAllBytes(uri.LocalPath);
             }
             string server = Environment.GetEnvironmentVariable("GAME_SERVER");
             if (!string.IsNullOrEmpty(server)) uri = new Uri(server.TrimEnd('/') + uri.PathAndQuery);
             var message = new HttpRequestMessage(new HttpMethod(method), uri);
-            if (uploadHandler?.data != null) message.Content = new ByteArrayContent(uploadHandler.data);
+            if (uploadHandler?.bytes != null) message.Content = new ByteArrayContent(uploadHandler.bytes);
             foreach (var h in headers)
             {
                 if (message.Headers.TryAddWithoutValidation(h.Key, h.Value) || message.Content == null) continue;
@@ -151,11 +146,10 @@ namespace UnityEngine.Networking
             using (var response = client.Send(message, cts.Token))
             {
                 byte[] body = response.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
-                responseCode = (long)response.StatusCode;
-                if (responseCode >= 400)
+                if ((int)response.StatusCode >= 400)
                 {
                     result = Result.ProtocolError;
-                    error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                    error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
                 else result = Result.Success;
                 return body;

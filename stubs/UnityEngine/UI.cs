@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>Listeners run in order; one that throws is logged and the others still run.</summary>
     [Serializable]
@@ -16,9 +14,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal readonly List<Delegate> calls = new List<Delegate>();
         public void RemoveAllListeners() => calls.Clear();
-        public int GetPersistentEventCount() => 0;
-        /// <summary>Stand-in only (not in Unity): how many listeners were added at run time.</summary>
-        public int Count => calls.Count;
 
         protected void Each<T>(Action<T> call) where T : Delegate
         {
@@ -51,16 +46,12 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour { }
 
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : UIBehaviour { }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -79,15 +70,12 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; }
     }
 }
 
@@ -135,28 +123,14 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        private float _min, _max = 1f, _value;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => _min; set { _min = value; this.value = _value; } }
+        private float _max = 1f, _value;
         public float maxValue { get => _max; set { _max = value; this.value = _value; } }
-        /// <summary>Kept within minValue..maxValue; onValueChanged when it changes.</summary>
-        public float value
-        {
-            get => _value;
-            set
-            {
-                float v = Math.Clamp(value, _min, Math.Max(_min, _max));
-                if (v == _value) return;
-                _value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        /// <summary>Kept within 0..maxValue.</summary>
+        public float value { get => _value; set => _value = Math.Clamp(value, 0f, Math.Max(0f, _max)); }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content { get; set; }
         public float verticalNormalizedPosition { get; set; } = 1f;
         public void OnBeginDrag(PointerEventData eventData) { }
         public void OnDrag(PointerEventData eventData) { }
@@ -166,24 +140,9 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         private string _text = "";
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public int characterLimit { get; set; }
-        /// <summary>Cut to characterLimit (when set); onValueChanged when it changes.</summary>
-        public string text
-        {
-            get => _text;
-            set
-            {
-                string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                if (v == _text) return;
-                _text = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public string text { get => _text; set => _text = value ?? ""; }
     }
 
     public class Outline : UIBehaviour

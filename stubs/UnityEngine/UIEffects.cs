@@ -3,8 +3,5 @@ using UnityEngine.EventSystems;
 
 namespace Coffee.UIEffects
 {
-    public class UIShiny : UIBehaviour
-    {
-        public float effectFactor { get; set; }
-    }
+    public class UIShiny : UIBehaviour { }
 }
