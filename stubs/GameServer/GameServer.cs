@@ -65,7 +65,15 @@ public class GameServer
             {
                 return; // stopped
             }
-            Answer(context);
+            try
+            {
+                Answer(context);
+            }
+            catch (Exception e)
+            {
+                // HttpListener answered itself (411 for a POST without a length) or the client left.
+                Console.Error.WriteLine(e.Message);
+            }
         }
     }
 
