@@ -34,6 +34,9 @@ public class GameServer
     // Gift codes used this run, as "deviceId code".
     private readonly HashSet<string> usedGifts = new HashSet<string>();
 
+    /// <summary>Every request any server in this process got, as "METHOD /path/", recorded before it is answered.</summary>
+    public static readonly List<string> Requests = new List<string>();
+
     /// <summary>dataDir null: the data shipped beside the built server.</summary>
     public GameServer(int port, string dataDir = null)
     {
@@ -72,6 +75,7 @@ public class GameServer
     private void Answer(HttpListenerContext context)
     {
         HttpListenerRequest request = context.Request;
+        lock (Requests) Requests.Add(request.HttpMethod + " " + request.Url.AbsolutePath);
         string path = request.Url.AbsolutePath.TrimEnd('/');
         int status = 200;
         string answer = "";
