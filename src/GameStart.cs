@@ -264,7 +264,8 @@ public static class GameStart
     }
 
     /// <summary>
-    /// Every active Text's path and text, and every active interactable Button's path.
+    /// Every active Text's path and text, every active interactable Button's path and every muted
+    /// AudioSource's path.
     /// </summary>
     private static void Screen(Transform t)
     {
@@ -278,6 +279,11 @@ public static class GameStart
         if (buttons.Length > 0 && buttons[0].interactable)
         {
             Console.WriteLine("[button] " + path);
+        }
+        AudioSource[] sources = t.gameObject.GetComponents<AudioSource>();
+        if (sources.Length > 0 && sources[0].mute)
+        {
+            Console.WriteLine("[muted] " + path);
         }
         for (int i = 0; i < t.childCount; i++)
         {
