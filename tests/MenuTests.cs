@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using Xunit;
+
+/// <summary>
+/// The main menu (LoginUI, GameMgr): notice, dialogs, sound, login, real-name hours, quit, QQ group,
+/// error dialog.
+/// </summary>
+public class MenuTests
+{
+    private const string Menu = "GameRoot/Canvas/LoginPage/";
+    private const string Notice = "GameRoot/Canvas/NoticeBox/bg/ScrollView/Viewport/Content/Text: ";
+
+    /// <summary>A copy of the server's shipped data to edit.</summary>
+    private static string DataCopy()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "menu-data-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
+        {
+            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+        }
+        return dir;
+    }
+
+    private static void SetNotice(string data, string notice)
+    {
+        string path = Path.Combine(data, "version.json");
+        string text = File.ReadAllText(path);
+        int at = text.IndexOf("\"notice\":\"") + 10;
+        File.WriteAllText(path, text.Substring(0, at) + notice + text.Substring(text.IndexOf('"', at)));
+    }
+
+    [Fact]
+    public void NoticeOpensOnceByItselfThenFromItsButton()
+    {
+        string data = DataCopy();
+        using (TestServer server = new TestServer(data))
+        using (GameRun game = new GameRun { Server = server.Url })
+        {
+            SetNotice(data, "公告一");
+            string first = game.Play("screen\ntap GameRoot/Canvas/NoticeBox/bg/BtnClose\nscreen\n");
+            string[] shown = first.Split("> tap");
+            Assert.Contains(Notice + "公告一", shown[0]);
+            Assert.DoesNotContain(Notice, shown[1]);
+            Assert.Contains("\"notice\": \"公告一\"", game.Read("PlayerPrefs.json"));
+
+            shown = game.Play("screen\ntap " + Menu + "BtnShowNotice\nscreen\n").Split("> tap");
+            Assert.DoesNotContain(Notice, shown[0]);
+            Assert.Contains(Notice + "公告一", shown[1]);
+
+            SetNotice(data, "公告二");
+            Assert.Contains(Notice + "公告二", game.Play("screen\n"));
+
+            SetNotice(data, "");
+            string empty = game.Play("screen\n");
+            Assert.Contains("[button] " + Menu + "GiftBtn", empty);
+            Assert.DoesNotContain("BtnShowNotice", empty);
+        }
+        Directory.Delete(data, true);
+    }
+
+    [Fact]
+    public void AgreementPrivacyAndAgeDialogsOpenAndClose()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Play("tap " + Menu + "TextBox/Ctrl/PriBtn\nscreen\ntap " + Menu + "Other/bg/no\n"
+                + "tap " + Menu + "TextBox/Ctrl/AgrBtn\nscreen\ntap " + Menu + "OtherY/bg/yes\n"
+                + "tap " + Menu + "12+\nscreen\ntap " + Menu + "AgeAppropriateTips/Return\nscreen\n");
+            string[] screens = output.Split("> screen");
+            string resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+            string mmy = File.ReadAllText(Path.Combine(resources, "mmy.txt")).Replace("\n", "\\n");
+            Assert.Contains(Menu + "Other/bg/ScrollView/Viewport/Content/Text: " + mmy, screens[1]);
+            Assert.Contains("[button] " + Menu + "Other/bg/yes", screens[1]);
+            Assert.DoesNotContain("Other/", screens[2]);
+            Assert.Contains("[button] " + Menu + "OtherY/bg/no", screens[2]);
+            Assert.DoesNotContain("OtherY/", screens[3]);
+            Assert.Contains("[button] " + Menu + "AgeAppropriateTips/Return", screens[3]);
+            Assert.DoesNotContain("AgeAppropriateTips", screens[4]);
+            string publish = File.ReadAllText(Path.Combine(resources, "publish_all.txt")).Replace("\n", "\\n");
+            Assert.Contains(Menu + "TextBox/item/Text: " + publish, screens[4]);
+        }
+    }
+
+    [Fact]
+    public void OpenAudioMutesTheMenuMusicAndEverySoundCloseAudioUnmutes()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string[] screens = game.Play("tap " + Menu + "OpenAudio\nscreen\ntap " + Menu + "CloseAudio\nscreen\n").Split("> screen");
+            foreach (string source in new[] { "Canvas", "Audio/MainBtnAudio", "Audio/LoginAudio", "Audio/BackOrTanleAudio",
+                "Audio/UpProperty", "Audio/UpLingYuanAudio", "Audio/MofaAudio", "Audio/XiuXianAudio" })
+            {
+                Assert.Contains("[muted] GameRoot/" + source + "\n", screens[1]);
+            }
+            Assert.Contains("[button] " + Menu + "CloseAudio", screens[1]);
+            Assert.DoesNotContain("[muted]", screens[2]);
+            Assert.Contains("[button] " + Menu + "OpenAudio", screens[2]);
+        }
+    }
+
+    [Fact]
+    public void XiaoMiLoginSucceedsAndTheMenuStays()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Play("wait 3\nscreen\n");
+            Assert.Matches("\nsession_[0-9a-f]+\n", output);
+            Assert.DoesNotContain("Application.Quit", output);
+            Assert.Contains("[button] " + Menu + "Access", output.Split("> screen")[1]);
+        }
+    }
+
+    [Fact]
+    public void RealNameMinorsPlayOnlyInTheHoursOfAPlayDay()
+    {
+        string data = DataCopy();
+        using (TestServer server = new TestServer(data))
+        using (GameRun game = new GameRun { Server = server.Url })
+        {
+            DateTime now = DateTime.Now;
+            bool weekend = now.DayOfWeek == DayOfWeek.Friday || now.DayOfWeek == DayOfWeek.Saturday || now.DayOfWeek == DayOfWeek.Sunday;
+            bool hours = now.Hour >= 20 && now.Hour <= 21;
+            // First no listed days (Friday to Sunday decide), then today listed against that rule.
+            string[] holidays = { "{}", "{\"" + now.ToString("MM-dd") + "\":{\"holiday\":" + (!weekend ? "true" : "false") + ",\"name\":\"x\"}}" };
+            bool[] playDay = { weekend, !weekend };
+            for (int i = 0; i < 2; i++)
+            {
+                File.WriteAllText(Path.Combine(data, "holiday.json"), holidays[i]);
+                game.Write("PlayerPrefs.json", "{\"isRealName\":2}");
+                string output = game.Play("tap " + Menu + "Access\nscreen\n", "Main", "IsRealName=1");
+                bool goesOn = playDay[i] && hours;
+                Assert.Contains(!playDay[i] ? "由于您是未成年人，并不再游戏时间内" : hours ? "周末晚上8-9点可用玩" : "超出规定时间", output);
+                Assert.Equal(goesOn, output.Contains("[button] " + Menu + "ChoseWorldBg/ChoseBtn"));
+                Assert.Equal(!goesOn, output.Contains("[button] " + Menu + "AgeTips/Return"));
+            }
+
+            game.Write("PlayerPrefs.json", "{\"isRealName\":1}");
+            string adult = game.Play("tap " + Menu + "Access\nscreen\n", "Main", "IsRealName=1");
+            Assert.Contains("您是成年人", adult);
+            Assert.Contains("[button] " + Menu + "ChoseWorldBg/ChoseBtn", adult);
+        }
+        Directory.Delete(data, true);
+    }
+
+    [Fact]
+    public void EscapeTwiceWithinTwoSecondsQuits()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Play("key Escape\nwait 2.5\nkey Escape\nscreen\nkey Escape\nscreen\n");
+            string[] screens = output.Split("> screen");
+            Assert.Equal(2, screens.Length);
+            Assert.Contains("[button] " + Menu + "Access", screens[1]);
+            Assert.Contains("> key Escape\nApplication.Quit", screens[1]);
+            Assert.DoesNotContain("NoAdPackage", output);
+            Assert.DoesNotContain("Application.Quit", screens[0]);
+
+            output = game.Play("key Escape\nkey Escape\nscreen\n", "Main", "NoAdPackage");
+            Assert.Contains("> key Escape\nNoAdPackage\nApplication.Quit", output);
+            Assert.DoesNotContain("> screen", output);
+        }
+    }
+
+    [Fact]
+    public void QQGroupButtonOpensTheGroupOrIsHidden()
+    {
+        using (GameRun game = new GameRun())
+        {
+            string output = game.Play("tap " + Menu + "Submission\n", "Main", "IsQQGroup=1", "QQUrl=https://qm.qq.com/q/menu");
+            Assert.Contains("OpenURL: https://qm.qq.com/q/menu", output);
+            Assert.Contains("not active: " + Menu + "Submission", game.Play("tap " + Menu + "Submission\n", "Main", "QQUrl=https://qm.qq.com/q/menu"));
+        }
+    }
+
+    [Fact]
+    public void ErrorDialogShowsTheEmptyLibraryAndCloses()
+    {
+        string data = DataCopy();
+        File.WriteAllText(Path.Combine(data, "Xiuxian.dat"), "{\"data\":[]}");
+        File.WriteAllText(Path.Combine(data, "Magic.dat"), "{\"data\":[]}");
+        using (TestServer server = new TestServer(data))
+        using (GameRun game = new GameRun { Server = server.Url })
+        {
+            string output = game.Play("tap " + Menu + "Access\ntap " + Menu + "ChoseWorldBg/ChoseBtn\n"
+                + "tap GameRoot/Canvas/TalentPage/ScrollView/Viewport/Content/TalentCard(Clone)[0]/Box\n"
+                + "tap GameRoot/Canvas/TalentPage/ConfirmBtn\ntap GameRoot/Canvas/PropertyPage/StartBtn\n"
+                + "tap GameRoot/Canvas/PlayingPage/PlayingUI(Clone)\nscreen\ntap GameRoot/Canvas/ErrorDialog/Bg/Button\nwait 3\nscreen\n");
+            string[] screens = output.Split("> tap GameRoot/Canvas/ErrorDialog/Bg/Button");
+            Assert.Contains("GameRoot/Canvas/ErrorDialog/Bg/Title: 事件库有更新，请更新事件库", screens[0]);
+            Assert.Contains("GameRoot/Canvas/ErrorDialog/Bg/Content: 当前版本：1.1.5\\n当前事件库：", screens[0]);
+            Assert.DoesNotContain("ErrorDialog", screens[1]);
+            Assert.DoesNotContain("Application.Quit", screens[1]);
+            Assert.Contains("[page] Loading\n[page] LoginPage", screens[1]);
+        }
+        Directory.Delete(data, true);
+    }
+}
