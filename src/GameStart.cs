@@ -104,6 +104,9 @@ public static class GameStart
             case "wait":
                 Run(float.Parse(parts[1]));
                 return;
+            case "pos":
+                Console.WriteLine(parts[1] + " at " + Find(parts[1]).transform.position);
+                return;
             case "focus":
                 EngineLoop.Focus(parts[1] == "on");
                 break;
@@ -429,6 +432,8 @@ public static class GameStart
         GameObject gift = Node(login.transform, "GiftCodeMod", false);
         GiftCodeUI giftCodeUI = gift.AddComponent<GiftCodeUI>();
         Node(gift.transform, "GiftBg/InputField").AddComponent<InputField>();
+        Node(gift.transform, "GiftBg/InputField").transform.localPosition = new Vector3(0, 100, 0);
+        Node(gift.transform, "EndPos").transform.localPosition = new Vector3(-300, 700, 0);
         giftCodeUI.prop = Node(prefabs, "PropBezierObj");
         giftCodeUI.prop.AddComponent<PropBezierObj>();
         if (!fantasy)
