@@ -488,6 +488,9 @@ namespace UnityEngine
             quitDone = true;
             foreach (var mb in behaviours.ToArray())
                 if (mb.enabledState && !mb.destroyed) Call(mb, "OnApplicationQuit");
+            // Then the scene unloads: every enabled script is disabled, as in Unity.
+            foreach (var mb in behaviours.ToArray())
+                if (mb.enabledState && !mb.destroyed) { mb.enabledState = false; Call(mb, "OnDisable"); }
         }
 
         private static void DoStart(MonoBehaviour mb)
