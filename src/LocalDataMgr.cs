@@ -597,6 +597,7 @@ public class LocalDataMgr : MonoBehaviour
                     // persisted even if the player save fails.
                     GameMgr.Instance.choseWorldData.advGiveNum = 5;
                     SaveChoseWorldData(GameMgr.Instance.choseWorldData);
+                    SaveFriendsData(GameMgr.Instance.friendsSaveData);
                     GameMgr.Instance.playerSaveData.upDateTime = (DateTime.Today.AddHours(24)).ToString();
                     SavePlayerData(GameMgr.Instance.playerSaveData);
                 }
@@ -625,6 +626,7 @@ public class LocalDataMgr : MonoBehaviour
                 }
                 GameMgr.Instance.choseWorldData.advGiveNum = 5;
                 SaveChoseWorldData(GameMgr.Instance.choseWorldData);
+                SaveFriendsData(GameMgr.Instance.friendsSaveData);
                 GameMgr.Instance.playerSaveData.upDateTime = (DateTime.Today.AddHours(24)).ToString();
                 SavePlayerData(GameMgr.Instance.playerSaveData);
             }

@@ -117,6 +117,7 @@ public class FriendsTests
             string output = game.Play(Gold + Open + "screen\n");
             Assert.Contains("FriendsShipGoldText at", output);
             Assert.Contains(Page + "/GiftNumber: 剩余礼物：3/3", output);
+            Assert.Equal(3, Saved(game, "FriendsShip.sav", "giftNumber"));
         }
     }
 }
