@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// Button that tells a click from a hold: a short press calls onClick on release; a press held
 /// past longPressTime calls onLongPress once and keeps onPress true until release.
 /// </summary>
-public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     private static ButtonLongPress Inst;
 
@@ -106,23 +106,6 @@ public class ButtonLongPress : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         {
             SetPulse(1, false);
             onClick.Invoke();
-        }
-    }
-
-    /// <summary>
-    /// Leaving the button cancels a pending click, and ends a hold as a release would.
-    /// </summary>
-    public void OnPointerExit(PointerEventData eventData)
-    {
-        if (!isDown)
-        {
-            return;
-        }
-        isDown = false;
-        if (onPress)
-        {
-            onPress = false;
-            SetPulse(2, true);
         }
     }
 
