@@ -107,6 +107,9 @@ public static class GameStart
             case "focus":
                 EngineLoop.Focus(parts[1] == "on");
                 break;
+            case "look":
+                Look(Find(parts[1], true));
+                return;
             case "screen":
                 foreach (GameObject root in EngineLoop.Roots)
                 {
@@ -126,7 +129,7 @@ public static class GameStart
     /// <summary>
     /// A path from the root; NAME[i] picks the i-th child of that name. Nothing is created.
     /// </summary>
-    private static GameObject Find(string path)
+    private static GameObject Find(string path, bool inactive = false)
     {
         Transform found = null;
         foreach (string part in path.Split('/'))
@@ -161,7 +164,7 @@ public static class GameStart
             }
             found = named[index];
         }
-        if (!found.gameObject.activeInHierarchy)
+        if (!inactive && !found.gameObject.activeInHierarchy)
         {
             throw new ArgumentException("not active: " + path);
         }
@@ -264,6 +267,27 @@ public static class GameStart
     }
 
     /// <summary>
+    /// One object's state: shown or not, its Image's sprite and colour, Text colour, sound playing.
+    /// </summary>
+    private static void Look(GameObject target)
+    {
+        string line = EngineLoop.PathOf(target.transform) + (target.activeInHierarchy ? " shown" : " hidden");
+        foreach (Image image in target.GetComponents<Image>())
+        {
+            line += " image=" + (image.sprite == null ? "none" : image.sprite.name) + " " + image.color;
+        }
+        foreach (Text text in target.GetComponents<Text>())
+        {
+            line += " text=" + text.color;
+        }
+        foreach (AudioSource audio in target.GetComponents<AudioSource>())
+        {
+            line += audio.isPlaying ? " playing" : " silent";
+        }
+        Console.WriteLine(line);
+    }
+
+    /// <summary>
     /// Every active Text's path and text, and every active interactable Button's path.
     /// </summary>
     private static void Screen(Transform t)
@@ -317,12 +341,13 @@ public static class GameStart
         return current.gameObject;
     }
 
-    private static Sprite[] Sprites(int count)
+    private static Sprite[] Sprites(int count, string name = "Sprite")
     {
         Sprite[] sprites = new Sprite[count];
         for (int i = 0; i < count; i++)
         {
             sprites[i] = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+            sprites[i].name = name + i;
         }
         return sprites;
     }
@@ -394,10 +419,11 @@ public static class GameStart
         error.AddComponent<ErrorUI>();
         _gameMgr._errorObj = error;
         _gameMgr.TalentTips = Node(canvas, "TalentTips");
+        _gameMgr.TalentTips.AddComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
         _gameMgr.HuManWin = Node(canvas, "HuManWin", false);
         _gameMgr.HuManLose = Node(canvas, "HuManLose", false);
         _gameMgr.adLoading = Node(canvas, "AdLoading", false);
-        _gameMgr.TalentIcon = Sprites(5);
+        _gameMgr.TalentIcon = Sprites(5, "TalentIcon");
         _gameMgr.HeadAnim = Node(prefabs, "HeadAnim");
         foreach (string name in new[] { "Modal", "Modal_F" })
         {
@@ -552,8 +578,8 @@ public static class GameStart
         playingUI._msgClass_btn = choice;
         playingUI._overGame = OverGame(prefabs, "OverGame");
         playingUI._overGame_F = OverGame(prefabs, "OverGame_F");
-        playingUI._overBg = Sprites(3);
-        playingUI._overReturn = Sprites(3);
+        playingUI._overBg = Sprites(3, "OverBg");
+        playingUI._overReturn = Sprites(3, "OverReturn");
         playingUI.revivalObj = revival;
         return page;
     }
