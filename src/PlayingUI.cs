@@ -292,7 +292,7 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
         if (playingData == null || TempRemoveId == null)
         {
             playingData = new PlayingData();
-            TempRemoveId = new List<int>();
+            TempRemoveId = TempRemoveId ?? new List<int>();
         }
         playingData.data = JsonMapper.ToJson(_mainData);
       
