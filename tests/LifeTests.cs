@@ -11,7 +11,7 @@ public class LifeTests
     private static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
     [Fact]
-    public void TapsDrawEventsHalfASecondApartAndAChoiceWaitsForItsAnswer()
+    public void TapsDrawEventsAChoiceWaitsOnceAndSilentEventsKeepTheirRules()
     {
         using GameRun game = new GameRun();
         string taps = Road.Times(6, $"tap {Road.P}\nwait 0.5\n");
