@@ -107,6 +107,9 @@ public static class GameStart
             case "focus":
                 EngineLoop.Focus(parts[1] == "on");
                 break;
+            case "ad" when parts.Length > 1 && parts[1] == "error":
+                XiaoMiSdk.AdError(-1, "no ad");
+                break;
             case "screen":
                 foreach (GameObject root in EngineLoop.Roots)
                 {

@@ -47,11 +47,23 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>What the ad SDK does on its own: the console's `ad error` has it report a failed ad.</summary>
+    public static class XiaoMiSdk
+    {
+        public static void AdError(int code, string message) => JavaSide.AdError(code, message);
+    }
+
     internal static class JavaSide
     {
         private const string Control = "com.ad.xiaomi.Control.";
         private static AndroidJavaProxy rewardListener;
         private static string lastCall;
+
+        internal static void AdError(int code, string message)
+        {
+            Console.WriteLine("XiaoMi onAdError(" + code + ", " + message + ")");
+            rewardListener?.Invoke("onAdError", new object[] { code, message });
+        }
 
         internal static T Cast<T>(object v) => v == null ? default : v is T t ? t : (T)Convert.ChangeType(v, typeof(T));
 
