@@ -207,7 +207,6 @@ public class ADMgr : MonoBehaviour
                 if (onAdErrorAction != null)
                 {
                     onAdErrorAction.Invoke(errCode,errMsg);
-                    EventSystems.StimulateCallback(false);
                 }
             });
         }
