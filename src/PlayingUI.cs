@@ -224,6 +224,8 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
         }
         else
         {
+            // A new life: ids left in TempData.dat by an unfinished earlier life are dropped.
+            TempRemoveId.Clear();
             GetData();
         }
 
@@ -289,10 +291,9 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
     private void SavedGame()
     {
         //缓存玩家的所有数据
-        if (playingData == null || TempRemoveId == null)
+        if (playingData == null)
         {
             playingData = new PlayingData();
-            TempRemoveId = new List<int>();
         }
         playingData.data = JsonMapper.ToJson(_mainData);
       
