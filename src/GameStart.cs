@@ -113,6 +113,9 @@ public static class GameStart
             case "look":
                 Look(Find(parts[1], true));
                 return;
+            case "ad" when parts.Length > 1 && parts[1] == "error":
+                XiaoMiSdk.AdError(-1, "no ad");
+                break;
             case "screen":
                 foreach (GameObject root in EngineLoop.Roots)
                 {
