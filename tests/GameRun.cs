@@ -103,6 +103,19 @@ public sealed class TestServer : IDisposable
         Url = "http://127.0.0.1:" + port;
     }
 
+    /// <summary>
+    /// A copy of the shipped server data in a new folder, for a test to edit.
+    /// </summary>
+    public static string DataCopy()
+    {
+        string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
+        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
+        {
+            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+        }
+        return dir;
+    }
+
     public void Dispose()
     {
         server.Stop();

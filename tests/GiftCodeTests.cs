@@ -82,12 +82,7 @@ public class GiftCodeTests
     [Fact]
     public void AdFreeCodeOnlyFromOwnServerData()
     {
-        string shippedData = Path.Combine(AppContext.BaseDirectory, "data");
-        string data = Directory.CreateTempSubdirectory("gift-data-").FullName;
-        foreach (string file in Directory.GetFiles(shippedData))
-        {
-            File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-        }
+        string data = TestServer.DataCopy();
         File.WriteAllText(Path.Combine(data, "gift.json"), "{\"noad\":{\"use\":0,\"talent\":0,\"type\":64}}");
         try
         {
@@ -102,7 +97,7 @@ public class GiftCodeTests
             }
             // Every shipped code, redeemed: none is the ad-free package.
             string commands = "";
-            foreach (var code in JsonNode.Parse(File.ReadAllText(Path.Combine(shippedData, "gift.json"))).AsObject())
+            foreach (var code in JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "gift.json"))).AsObject())
             {
                 commands += Redeem(code.Key) + "wait 2.5\n";
             }

@@ -19,7 +19,7 @@ public class LoadingTests
     [Fact]
     public void FirstStartDownloadsCachesAndRecordsVersions()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         File.WriteAllText(Path.Combine(data, "version.json"), Version("2", "测试公告：服务器在线", "7,2001011"));
         File.WriteAllText(Path.Combine(data, "Xiuxian.dat"), World(2001011, "1", "服务器的世界：天雷落下。"));
         using (TestServer server = new TestServer(data))
@@ -45,7 +45,7 @@ public class LoadingTests
     [Fact]
     public void RewardSwitchOnSavesTheServersSettingsOffOrNoAnswerSavesNothing()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         File.WriteAllText(Path.Combine(data, "award.json"), "{\"data\":{\"num\":41,\"rnum\":7,\"waward\":63,\"gaward\":12}}");
         using (TestServer server = new TestServer(data))
         {
@@ -76,7 +76,7 @@ public class LoadingTests
     [Fact]
     public void SecondStartReadsTheCacheAndANewerVersionDownloadsAgain()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
         {
@@ -120,7 +120,7 @@ public class LoadingTests
     [Fact]
     public void FailedWorldDownloadKeepsItsOldVersionAndTheRunReadsStreamingAssets()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         File.Delete(Path.Combine(data, "Xiuxian.dat"));
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
@@ -154,17 +154,6 @@ public class LoadingTests
             }
             Assert.Contains("{\"version\":\"1\",\"MagicVersion\":\"0\",\"XiuXianTalentVersion\":\"0\",\"MagicTalentVersion\":\"0\"", game.Read("Config.dat"));
         }
-    }
-
-    private static string DataCopy()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
-        {
-            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-        }
-        return dir;
     }
 
     private static string Version(string xiuxian, string notice, string delid)

@@ -11,17 +11,6 @@ public class MenuTests
     private const string Menu = "GameRoot/Canvas/LoginPage/";
     private const string Notice = "GameRoot/Canvas/NoticeBox/bg/ScrollView/Viewport/Content/Text: ";
 
-    /// <summary>A copy of the server's shipped data to edit.</summary>
-    private static string DataCopy()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "menu-data-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
-        {
-            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-        }
-        return dir;
-    }
 
     private static void SetNotice(string data, string notice)
     {
@@ -34,7 +23,7 @@ public class MenuTests
     [Fact]
     public void NoticeOpensOnceByItselfThenFromItsButton()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
         {
@@ -115,7 +104,7 @@ public class MenuTests
     [Fact]
     public void RealNameMinorsPlayOnlyInTheHoursOfAPlayDay()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
         {
@@ -177,7 +166,7 @@ public class MenuTests
     [Fact]
     public void ErrorDialogShowsTheEmptyLibraryAndCloses()
     {
-        string data = DataCopy();
+        string data = TestServer.DataCopy();
         File.WriteAllText(Path.Combine(data, "Xiuxian.dat"), "{\"data\":[]}");
         File.WriteAllText(Path.Combine(data, "Magic.dat"), "{\"data\":[]}");
         using (TestServer server = new TestServer(data))

@@ -146,12 +146,7 @@ public class RevivalSaveTests
     /// </summary>
     private static TestServer Server(GameRun game, string delid, params string[] edits)
     {
-        string dir = Path.Combine(game.SaveDir, "server");
-        Directory.CreateDirectory(dir);
-        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data")))
-        {
-            File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-        }
+        string dir = TestServer.DataCopy();
         JsonNode version = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "version.json")));
         version["data"][0]["delid"] = delid;
         File.WriteAllText(Path.Combine(dir, "version.json"), version.ToJsonString());
