@@ -401,6 +401,8 @@ public static class GameStart
         root.AddComponent<LoadReadTalent>();
         root.AddComponent<FriendsShipMgr>();
         Transform canvas = Node(root.transform, "Canvas").transform;
+        // The menu music, playing on awake.
+        canvas.gameObject.AddComponent<AudioSource>().Play();
         Transform audio = Node(root.transform, "Audio").transform;
         foreach (string name in new[] { "MainBtnAudio", "LoginAudio", "BackOrTanleAudio", "UpProperty", "UpLingYuanAudio", "MofaAudio", "XiuXianAudio" })
         {

@@ -684,6 +684,7 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
 
                 // The algorithm restarted above is expected to have queued the next event.
                 JsonData dataTemp = ArithmeticMgr.randerList.Dequeue(); //将数据送进队列中大首位
+                states = ArithmeticMgr.attributeQueue.Dequeue();
                 string revivalBuilder = "【你在此阶段复活成功】";
 
                 JsonData data = dataTemp;

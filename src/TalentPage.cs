@@ -64,6 +64,13 @@ public class TalentPage : MonoBehaviour
             card._rarity = talent.weight <= 10 ? 3 : talent.weight <= 30 ? 2 : talent.weight <= 60 ? 1 : 0;
             card._isClick = true;
             card._lockTalentNum = GameMgr.Instance.RoleTalent;
+            // A locked pick keeps its card chosen and its lock slot.
+            if (TalentList.lockedTalentList.Contains(talent))
+            {
+                card._isOn = true;
+                card._isLock = true;
+                TalentList.tempList.Add(card);
+            }
         }
     }
 }

@@ -49,9 +49,13 @@ public class LifeTests
         using TestServer server = new TestServer();
         using GameRun game = new GameRun { Server = server.Url };
         string over = Road.P + "/OverGame(Clone)/OverBg";
-        string[] screens = game.Play(Road.Start(10) + Road.Life(20, "look GameRoot/Canvas/HuManWin\n")
+        string music = "look GameRoot/Canvas\n";
+        string output = game.Play(music + Road.Start(10) + music + Road.Life(20, "look GameRoot/Canvas/HuManWin\n")
             + $"tap {Road.P}/Content/EndView/Btn_1\nlook {over}\nscreen\ntap {over}/ReturnBtn\nscreen\ntap {Road.P}/Content/EndView/Btn_2\n"
-            + Road.Start() + Road.Life()).Split("> screen");
+            + music + Road.Start() + Road.Life());
+        // The menu music plays on the menu, stops for a run and plays again back on the menu.
+        Assert.Matches("(?s)Canvas shown playing.+Canvas shown silent.+Canvas shown playing", output);
+        string[] screens = output.Split("> screen");
         Road.Has(screens[0], "HuManWin shown", "OverBg shown image=OverBg0");
         Road.Has(screens[1], "Modal(Clone)/Bg/Title: 大魔导师", "OverText: 享年：10岁\\n大魔导师\\n飞升成功");
         Assert.DoesNotContain("OverText", screens[2]);

@@ -44,6 +44,8 @@ static class Road
 
     public static string[] Names(string screen) => Regex.Matches(screen, "Box/Button/Text: (.+)").Select(m => m.Groups[1].Value).ToArray();
 
+    public static string[] Locked(string screen) => Regex.Matches(screen, "IsLocked/Text: (.+)").Select(m => m.Groups[1].Value).ToArray();
+
     public static void Has(string text, params string[] parts) => Assert.All(parts, p => Assert.Contains(p, text));
 }
 
@@ -84,8 +86,9 @@ public class NewRunTests
             + ".+BackOrTanleAudio shown silent.+Button shown image=TalentIcon[0-3].+Text shown text=RGBA\\(0", output);
         string[] screens = output.Split("> screen");
         string[] first = Road.Names(screens[1]);
-        Assert.Equal(new[] { first[3], first[5] }, Regex.Matches(screens[1], "IsLocked/Text: (.+)").Select(m => m.Groups[1].Value));
-        Assert.Equal(new[] { first[5], first[3] }, Road.Names(screens[2]).Take(2));
+        Assert.Equal(new[] { first[3], first[5] }, Road.Locked(screens[1]));
+        // The next run opens with the locked picks chosen and locked.
+        Assert.Equal(new[] { first[5], first[3] }, Road.Locked(screens[2]));
     }
 
     [Fact]
@@ -94,10 +97,13 @@ public class NewRunTests
         using TestServer server = new TestServer();
         using GameRun game = new GameRun { Server = server.Url };
         Road.Trained(game, 1);
+        game.Write("FriendsShip.sav", "{\"friendsList\":[{\"localUnlockTalent\":1},{}]}");
         string refresh = "tap GameRoot/Canvas/TalentPage/RefreshBtn\nscreen\n";
-        string[] screens = game.Play(Road.Talents() + "screen\n" + refresh + refresh).Split("> screen");
+        string[] screens = game.Play(Road.Talents() + "screen\n" + Road.Pick(4) + refresh + Road.Pick(2) + refresh).Split("> screen");
         Assert.NotEqual(Road.Names(screens[1]), Road.Names(screens[2]));
         Assert.Equal(Road.Names(screens[2]), Road.Names(screens[3]));
+        // The locked pick keeps its card chosen and locked through the refresh; the next pick is not locked.
+        Assert.Equal(new[] { Road.Names(screens[1])[4] }, Road.Locked(screens[3]));
         Assert.Contains("\"upDateTalentsCount\":0", game.Read("Player.sav"));
     }
 

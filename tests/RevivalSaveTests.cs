@@ -32,7 +32,7 @@ public class RevivalSaveTests
     public void DeathInWorld2OffersRevivalOnceALife()
     {
         using (GameRun game = new GameRun())
-        using (TestServer server = Server(game, "0", "2001007", "2001010"))
+        using (TestServer server = Server(game, "0", "2001007", "2001010", "2001011:phy=3"))
         {
             game.Server = server.Url;
             string[] screens = game.Play(ToAge7 + "screen\ntap " + Dialog + "Button_2\nwait 0.5\nscreen\n" + Tap + "screen\n", "Main", "OldPackage").Screens();
@@ -44,6 +44,9 @@ public class RevivalSaveTests
             Assert.Contains("Text/Content: 你误入上古禁地", screens[3]);
             Assert.DoesNotContain("Revival(Clone)", screens[3]);
             Assert.Contains(Page + "/Content/EndView/Btn_2", screens[3]);
+            // After the revival each card shows the numbers with its own event's fields (age 9: phy +3).
+            int Phy(string screen) => int.Parse(Regex.Match(screen, "Title/phy/Num: (\\d+)").Groups[1].Value);
+            Assert.Equal(Phy(screens[2]) + 3, Phy(screens[3]));
         }
         foreach (string end in new[] { "tap " + Dialog + "Button_1", "ad error" })
         {
