@@ -181,9 +181,7 @@ public static class GameStart
     {
         EngineLoop.MousePosition = target.transform.position;
         PointerEventData data = new PointerEventData(null);
-        data.position = target.transform.position;
         data.pointerEnter = target;
-        data.pointerPress = target;
         data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
         return data;
     }
@@ -250,7 +248,6 @@ public static class GameStart
         }
         Run(FRAME);
         EngineLoop.MousePosition = target.transform.position;
-        data.position = target.transform.position;
         foreach (IDragHandler handler in item.GetComponents<IDragHandler>())
         {
             handler.OnDrag(data);

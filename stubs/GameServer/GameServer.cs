@@ -20,8 +20,6 @@ public class GameServer
         ["/app/mofa"] = "Magic.dat",
         ["/app/xiuxiantalents"] = "XiuXianTalents.dat",
         ["/app/mohuantalents"] = "MohuanTalents.dat",
-        ["/app/activation"] = "activation.json",
-        ["/app/qqgroup"] = "qqgroup.json",
         ["/app/uservisitors"] = "uservisitors.json",
         ["/app/rawardswitch"] = "rawardswitch.json",
         ["/app/award"] = "award.json",

@@ -86,12 +86,6 @@ namespace UnityEngine
                 case Control + "setRewardListener":
                     rewardListener = proxy;
                     return null;
-                case Control + "startReward":
-                    // A stand-in ad: watched to the end, rewarded, closed.
-                    Console.WriteLine("XiaoMi startReward(" + string.Join(", ", args) + ")");
-                    rewardListener?.Invoke("onAdReward", Array.Empty<object>());
-                    rewardListener?.Invoke("onAdClosed", Array.Empty<object>());
-                    return null;
                 case Control + "destroyFeed":
                     // Printed once for a run of calls (the game hides the feed every frame).
                     if (!repeated) Console.WriteLine("XiaoMi destroyFeed");

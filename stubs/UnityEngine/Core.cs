@@ -8,7 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
     public class Object
@@ -35,22 +34,16 @@ namespace UnityEngine
             if (obj is null) return;
             EngineLoop.pendingDestroy.Add((obj, EngineLoop.time + t));
         }
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, false);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Clone(original, parent, null, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, false);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, false);
-        public static Object Instantiate(Object original) => Clone(original, null, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, position, false);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position);
 
         /// <summary>
         /// Clones the tree with its components; fields as Unity's serializer copies them, references
         /// into the tree pointed at the clone's own; then Awake/OnEnable if active in the hierarchy.
         /// The rotation is not kept (nothing reads it).
         /// </summary>
-        private static Object Clone(Object original, Transform parent, Vector3? position, bool worldSpace)
+        private static Object Clone(Object original, Transform parent, Vector3? position)
         {
             if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -68,7 +61,7 @@ namespace UnityEngine
             Transform t = clone.transform;
             t.Attach(parent);
             if (position.HasValue) t.position = position.Value;
-            else if (parent is null || worldSpace) t.position = src.transform.position;
+            else if (parent is null) t.position = src.transform.position;
             foreach (var c in clone.InChildren(true))
                 if (c is MonoBehaviour mb) EngineLoop.behaviours.Add(mb);
             EngineLoop.RefreshTree(clone);
@@ -320,13 +313,6 @@ namespace UnityEngine
             EngineLoop.Advance(co);
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in EngineLoop.coroutines)
-                if (co.owner == this && co.stack.Count > 0 && co.stack.Last() == routine) co.done = true;
-        }
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
 
         /// <summary>The method (by name, any access) after time seconds of game time, even if disabled.</summary>
         public void Invoke(string methodName, float time)
@@ -370,7 +356,7 @@ namespace UnityEngine
         public static float deltaTime => (float)EngineLoop.FrameTime;
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -434,12 +420,6 @@ namespace UnityEngine
         }
 
         public static void PressKey(KeyCode key) => keysPending.Add(key);
-
-        public static void Run(float seconds)
-        {
-            int n = (int)Math.Round(seconds * 30);
-            for (int i = 0; i < n && !quitRequested; i++) Step();
-        }
 
         /// <summary>One frame: Start, Update, coroutines, Invokes, tweens, end-of-frame coroutines, Destroys.</summary>
         public static void Step()
@@ -696,14 +676,14 @@ namespace UnityEngine
             => t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
                && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t);
 
-        /// <summary>Public or [SerializeField], not static/readonly/[NonSerialized], base class first.</summary>
+        /// <summary>Public, not static/readonly/[NonSerialized], base class first.</summary>
         internal static FieldInfo[] Fields(Type type)
         {
             if (serialized.TryGetValue(type, out var fs)) return fs;
             var list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object) && (t.Assembly != Stub || t.IsValueType); t = t.BaseType)
                 list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+                    .Where(f => f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
                                 && IsSerializableType(f.FieldType)));
             return serialized[type] = list.ToArray();
         }

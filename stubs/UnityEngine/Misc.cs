@@ -45,7 +45,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Public and [SerializeField] fields (no properties) of [Serializable] classes, through
+    /// Public fields (no properties) of [Serializable] classes, through
     /// Newtonsoft.Json; empty or bad text throws ArgumentException as Unity does.
     /// </summary>
     public static class JsonUtility
@@ -153,8 +153,8 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Chinese = 6, English = 10, Unknown = 42, ChineseSimplified = 40, ChineseTraditional = 41 }
+    public enum NetworkReachability { ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { ChineseSimplified = 40 }
 
     public static class Application
     {
@@ -248,14 +248,12 @@ namespace UnityEngine
         /// <summary>max excluded.</summary>
         public static int Range(int min, int max) => min < max ? rnd.Next(min, max) : min > max ? rnd.Next(max + 1, min + 1) : min;
         public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
-        public static float value => (float)rnd.NextDouble();
     }
 
     public static class Debug
     {
         private static string Text(object m) => m is Object o && !o ? "null" : m?.ToString() ?? "Null";
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void LogWarning(object message) => Console.Out.WriteLine(Text(message));
         public static void LogError(object message) => Console.Error.WriteLine(Text(message));
         public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
     }
@@ -350,11 +348,10 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    /// <summary>No animation: remembers the state last played.</summary>
+    /// <summary>No animation.</summary>
     public class Animator : Behaviour
     {
-        public string playedState { get; private set; }
-        public void Play(string stateName) => playedState = stateName;
+        public void Play(string stateName) { }
     }
 
     public class TrailRenderer : Component

@@ -7,7 +7,6 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 namespace UnityEngine
 {
@@ -19,10 +18,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public abstract class DownloadHandler : IDisposable
     {
@@ -47,15 +43,14 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler
         {
             ConnectTimeout = TimeSpan.FromSeconds(5),
             UseCookies = false,
-        }) { Timeout = Timeout.InfiniteTimeSpan };
+        }) { Timeout = TimeSpan.FromSeconds(30) };
 
         private readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
 
@@ -65,15 +60,12 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
-        public static UnityWebRequest Get(Uri uri) => Get(uri.AbsoluteUri);
+        public static UnityWebRequest Get(Uri uri) => new UnityWebRequest(uri.AbsoluteUri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
 
-        public string url { get; set; }
-        public string method { get; set; }
+        public string url { get; }
+        public string method { get; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
-        /// <summary>Seconds; 0 is 5 s for the real address, 30 s for GAME_SERVER.</summary>
-        public int timeout { get; set; }
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
@@ -109,7 +101,7 @@ namespace UnityEngine.Networking
             downloadedBytes = (ulong)(body?.Length ?? 0);
             if (downloadHandler != null) downloadHandler.bytes = body;
             isDone = true;
-            return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true };
+            return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
         private void Fail(string message)
@@ -141,11 +133,9 @@ namespace UnityEngine.Networking
                 message.Content.Headers.Remove(h.Key);
                 message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
-            int seconds = timeout > 0 ? timeout : string.IsNullOrEmpty(server) ? 5 : 30;
-            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(seconds)))
-            using (var response = client.Send(message, cts.Token))
+            using (var response = client.Send(message))
             {
-                byte[] body = response.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
+                byte[] body = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                 if ((int)response.StatusCode >= 400)
                 {
                     result = Result.ProtocolError;
