@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -15,7 +16,7 @@ public class ExperienceTests
     {
         return "{\"powerAtt\":" + pow + ",\"wisdomAtt\":" + wis + ",\"physiqueAtt\":" + phy + ",\"familyAtt\":" + fam
             + ",\"level\":" + level + ",\"unExperience\":" + energy + ",\"useProgressExp\":" + bar + ",\"attribute\":" + free
-            + ",\"resetUnmber\":" + resets + ",\"unUsedTime\":\"0\",\"upDateTime\":\"2099-12-15 00:00:00\",\"localAwardNumber\":" + awards + "}";
+            + ",\"resetUnmber\":" + resets + ",\"unUsedTime\":\"0\",\"upDateTime\":\"" + new DateTime(2099, 12, 15) + "\",\"localAwardNumber\":" + awards + "}";
     }
 
     /// <summary>The output split at each "screen" command: [1] is the first screen.</summary>

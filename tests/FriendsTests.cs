@@ -108,16 +108,25 @@ public class FriendsTests
     }
 
     [Fact]
-    public void DailyResetGivesGiftsBackAndLockTwoGildsTheButton()
+    public void AStartAfterTheSavedDayResetsTheDailyCountsAndGiftsAndLockTwoGildsTheButton()
     {
         using (GameRun game = OldPlayer(0, "giftNumber=0"))
         {
-            Edit(game, "Player.sav", p => p["upDateTime"] = "01/01/2020 00:00:00");
+            Edit(game, "Player.sav", p =>
+            {
+                p["upDateTime"] = new DateTime(2020, 1, 1).ToString();
+                p["resetUnmber"] = 0;
+                p["upDateTalentsCount"] = 7;
+            });
+            Edit(game, "ChoseWorld.sav", c => c["advGiveNum"] = 0);
             Edit(game, "FriendsShip.sav", f => f["friendsList"][1]["whetherLock"] = 2);
             string output = game.Play(Gold + Open + "screen\n");
             Assert.Contains("FriendsShipGoldText at", output);
             Assert.Contains(Page + "/GiftNumber: 剩余礼物：3/3", output);
             Assert.Equal(3, Saved(game, "FriendsShip.sav", "giftNumber"));
+            Assert.Equal(1, Saved(game, "Player.sav", "resetUnmber"));
+            Assert.Equal(0, Saved(game, "Player.sav", "upDateTalentsCount"));
+            Assert.Equal(5, (int)JsonNode.Parse(game.Read("ChoseWorld.sav"))["advGiveNum"]);
         }
     }
 }

@@ -13,9 +13,11 @@ public sealed class GameRun : IDisposable
 {
     public string SaveDir { get; } = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-    public string Server;
+    /// <summary>The server's address; by default a closed loopback port, so the game plays offline.</summary>
+    public string Server = "http://127.0.0.1:" + FreePort();
 
-    public string InstalledPackages = "";
+    /// <summary>The game's TZ, when set.</summary>
+    public string TimeZone;
 
     public GameRun()
     {
@@ -37,14 +39,10 @@ public sealed class GameRun : IDisposable
             info.ArgumentList.Add(arg);
         }
         info.Environment["GAME_SAVE_DIR"] = SaveDir;
-        info.Environment["GAME_INSTALLED_PACKAGES"] = InstalledPackages;
-        if (Server == null)
+        info.Environment["GAME_SERVER"] = Server;
+        if (TimeZone != null)
         {
-            info.Environment.Remove("GAME_SERVER");
-        }
-        else
-        {
-            info.Environment["GAME_SERVER"] = Server;
+            info.Environment["TZ"] = TimeZone;
         }
         using (Process process = Process.Start(info))
         {
@@ -81,6 +79,16 @@ public sealed class GameRun : IDisposable
     {
         Directory.Delete(SaveDir, true);
     }
+
+    /// <summary>A loopback port that nothing listens on now.</summary>
+    public static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
 }
 
 /// <summary>
@@ -89,15 +97,15 @@ public sealed class GameRun : IDisposable
 public sealed class TestServer : IDisposable
 {
     private readonly GameServer server;
+    private readonly string dataDir;
 
     public string Url { get; }
 
+    /// <summary>dataDir: a DataCopy, deleted on Dispose.</summary>
     public TestServer(string dataDir = null)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        this.dataDir = dataDir;
+        int port = GameRun.FreePort();
         server = new GameServer(port, dataDir);
         server.Start();
         Url = "http://127.0.0.1:" + port;
@@ -119,5 +127,9 @@ public sealed class TestServer : IDisposable
     public void Dispose()
     {
         server.Stop();
+        if (dataDir != null)
+        {
+            Directory.Delete(dataDir, true);
+        }
     }
 }

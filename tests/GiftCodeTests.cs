@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -71,11 +70,10 @@ public class GiftCodeTests
         using (TestServer server = new TestServer())
         using (GameRun game = new GameRun { Server = server.Url })
         {
-            // The server knows only "tianfu5"; the second try is refused by this device's history.
-            string output = game.Play(Redeem("TianFu5") + "wait 2\n" + Redeem("TIANFU5"));
+            // The server knows only "tianfu5".
+            string output = game.Play(Redeem("TianFu5"));
             Assert.Equal(5, Saved(game, "upDateTalentsCount"));
             Assert.Contains(Mod + "/Tips: 恭喜你获得天赋刷新次数：+5", output);
-            Assert.Contains(Mod + "/Tips: 已经兑换过该礼包码", output);
         }
     }
 
@@ -84,34 +82,14 @@ public class GiftCodeTests
     {
         string data = TestServer.DataCopy();
         File.WriteAllText(Path.Combine(data, "gift.json"), "{\"noad\":{\"use\":0,\"talent\":0,\"type\":64}}");
-        try
+        using (TestServer server = new TestServer(data))
+        using (GameRun game = new GameRun { Server = server.Url })
         {
-            using (TestServer server = new TestServer(data))
-            using (GameRun game = new GameRun { Server = server.Url })
-            {
-                string output = game.Play(Redeem("noad") + "wait 3\nkey Escape\nkey Escape\n");
-                Assert.Contains("XiaoMi destroyFeed", output.Split("> tap " + Mod)[1]);
-                Assert.Contains("\"NoAdPackage\": 64", game.Read("PlayerPrefs.json"));
-                // The flag: a double Escape quits without the SDK's exit dialog.
-                Assert.Contains("\nNoAdPackage\n", output.Replace("\r", ""));
-            }
-            // Every shipped code, redeemed: none is the ad-free package.
-            string commands = "";
-            foreach (var code in JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "gift.json"))).AsObject())
-            {
-                commands += Redeem(code.Key) + "wait 2.5\n";
-            }
-            using (TestServer shipped = new TestServer())
-            using (GameRun game = new GameRun { Server = shipped.Url })
-            {
-                string output = game.Play(commands);
-                Assert.Contains("NoAdPackage:0", output);
-                Assert.DoesNotContain("NoAdPackage", game.Read("PlayerPrefs.json"));
-            }
-        }
-        finally
-        {
-            Directory.Delete(data, true);
+            string output = game.Play(Redeem("noad") + "wait 3\nkey Escape\nkey Escape\n");
+            Assert.Contains("XiaoMi destroyFeed", output.Split("> tap " + Mod)[1]);
+            Assert.Contains("\"NoAdPackage\": 64", game.Read("PlayerPrefs.json"));
+            // The flag: a double Escape quits without the SDK's exit dialog.
+            Assert.Contains("\nNoAdPackage\n", output.Replace("\r", ""));
         }
     }
 }

@@ -83,9 +83,11 @@ public class LifeTests
         using TestServer server = new TestServer();
         using GameRun game = new GameRun { Server = server.Url };
         Road.Worlds(game, "");
-        string output = game.Play(Road.Start() + "screen\ntap GameRoot/Canvas/ErrorDialog/Bg/Button\nwait 3\n");
-        Assert.Contains("ErrorDialog/Bg/Title: 事件库有更新，请更新事件库", output);
+        string output = game.Play(Road.Start() + "screen\ntap GameRoot/Canvas/ErrorDialog/Bg/Button\nwait 3\nscreen\n");
+        Road.Has(output, "ErrorDialog/Bg/Title: 事件库有更新，请更新事件库", "ErrorDialog/Bg/Content: 当前版本：1.1.5\\n当前事件库：");
         Assert.Matches("(?s)ErrorDialog/Bg/Button\\n\\[page\\] Loading.+\\[page\\] LoginPage", output);
+        Assert.DoesNotContain("ErrorDialog", output.Split("> screen")[2]);
+        Assert.DoesNotContain("Application.Quit", output);
         Assert.Contains("2001001", game.Read("Xiuxian.dat"));
     }
 }

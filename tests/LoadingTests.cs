@@ -39,7 +39,6 @@ public class LoadingTests
             Assert.Contains("玩家死亡，游戏结束", output);
             Assert.DoesNotContain("Revival(Clone)", output);
         }
-        Directory.Delete(data, true);
     }
 
     [Fact]
@@ -70,7 +69,6 @@ public class LoadingTests
                 Assert.False(game.Has("RedEnvelope.sav"));
             }
         }
-        Directory.Delete(data, true);
     }
 
     [Fact]
@@ -94,27 +92,6 @@ public class LoadingTests
             Assert.Equal(File.ReadAllText(Path.Combine(data, "Xiuxian.dat")), game.Read("Xiuxian.dat"));
             Assert.Contains("{\"version\":\"3\",\"MagicVersion\":\"1\",", game.Read("Config.dat"));
         }
-        Directory.Delete(data, true);
-    }
-
-    [Fact]
-    public void ServerDownOpensTheMenuAndARunReadsStreamingAssets()
-    {
-        string url;
-        using (TestServer down = new TestServer())
-        {
-            url = down.Url;
-        }
-        using (GameRun game = new GameRun { Server = url })
-        {
-            string output = game.Play(Run);
-            Assert.Contains("Cannot connect to destination host", output);
-            Assert.Contains("[page] LoginPage", output);
-            Assert.Contains("[page] PlayingPage", output);
-            string streaming = Asset("Xiuxian.dat") + Asset("Magic.dat");
-            Assert.Contains(FirstCard(output), streaming);
-            Assert.False(game.Has("Xiuxian.dat") || game.Has("Magic.dat"));
-        }
     }
 
     [Fact]
@@ -133,7 +110,6 @@ public class LoadingTests
             Assert.Contains("{\"version\":\"1\",\"MagicVersion\":\"1\",\"XiuXianTalentVersion\":\"1\",\"MagicTalentVersion\":\"1\",", game.Read("Config.dat"));
             Assert.Contains(FirstCard(output), Asset("Xiuxian.dat") + Asset("Magic.dat"));
         }
-        Directory.Delete(data, true);
     }
 
     [Fact]

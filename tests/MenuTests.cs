@@ -3,8 +3,7 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// The main menu (LoginUI, GameMgr): notice, dialogs, sound, login, real-name hours, quit, QQ group,
-/// error dialog.
+/// The main menu (LoginUI, GameMgr): notice, dialogs, sound, login, real-name hours, quit, QQ group.
 /// </summary>
 public class MenuTests
 {
@@ -46,7 +45,6 @@ public class MenuTests
             Assert.Contains("[button] " + Menu + "GiftBtn", empty);
             Assert.DoesNotContain("BtnShowNotice", empty);
         }
-        Directory.Delete(data, true);
     }
 
     [Fact]
@@ -108,19 +106,22 @@ public class MenuTests
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
         {
-            DateTime now = DateTime.Now;
-            bool weekend = now.DayOfWeek == DayOfWeek.Friday || now.DayOfWeek == DayOfWeek.Saturday || now.DayOfWeek == DayOfWeek.Sunday;
-            bool hours = now.Hour >= 20 && now.Hour <= 21;
-            // First no listed days (Friday to Sunday decide), then today listed against that rule.
-            string[] holidays = { "{}", "{\"" + now.ToString("MM-dd") + "\":{\"holiday\":" + (!weekend ? "true" : "false") + ",\"name\":\"x\"}}" };
-            bool[] playDay = { weekend, !weekend };
-            for (int i = 0; i < 2; i++)
+            // The game's clock is set by its time zone: 20:xx is in the hours, 14:xx outside. Today
+            // unlisted (Friday to Sunday decide), or listed as a holiday or not.
+            foreach ((int hour, string listed) in new[] { (20, null), (20, "true"), (20, "false"), (14, "true") })
             {
-                File.WriteAllText(Path.Combine(data, "holiday.json"), holidays[i]);
+                int offset = (hour - DateTime.UtcNow.Hour + 24) % 24;
+                offset -= offset > 14 ? 24 : 0;
+                game.TimeZone = "Etc/GMT" + (offset > 0 ? "-" : "+") + Math.Abs(offset);
+                DateTime now = DateTime.UtcNow.AddHours(offset);
+                bool weekend = now.DayOfWeek == DayOfWeek.Friday || now.DayOfWeek == DayOfWeek.Saturday || now.DayOfWeek == DayOfWeek.Sunday;
+                File.WriteAllText(Path.Combine(data, "holiday.json"), listed == null ? "{}"
+                    : "{\"" + now.ToString("MM-dd") + "\":{\"holiday\":" + listed + ",\"name\":\"x\"}}");
+                bool playDay = listed == null ? weekend : listed == "true";
                 game.Write("PlayerPrefs.json", "{\"isRealName\":2}");
                 string output = game.Play("tap " + Menu + "Access\nscreen\n", "Main", "IsRealName=1");
-                bool goesOn = playDay[i] && hours;
-                Assert.Contains(!playDay[i] ? "由于您是未成年人，并不再游戏时间内" : hours ? "周末晚上8-9点可用玩" : "超出规定时间", output);
+                bool goesOn = playDay && hour == 20;
+                Assert.Contains(!playDay ? "由于您是未成年人，并不再游戏时间内" : goesOn ? "周末晚上8-9点可用玩" : "超出规定时间", output);
                 Assert.Equal(goesOn, output.Contains("[button] " + Menu + "ChoseWorldBg/ChoseBtn"));
                 Assert.Equal(!goesOn, output.Contains("[button] " + Menu + "AgeTips/Return"));
             }
@@ -130,7 +131,6 @@ public class MenuTests
             Assert.Contains("您是成年人", adult);
             Assert.Contains("[button] " + Menu + "ChoseWorldBg/ChoseBtn", adult);
         }
-        Directory.Delete(data, true);
     }
 
     [Fact]
@@ -161,28 +161,5 @@ public class MenuTests
             Assert.Contains("OpenURL: https://qm.qq.com/q/menu", output);
             Assert.Contains("not active: " + Menu + "Submission", game.Play("tap " + Menu + "Submission\n", "Main", "QQUrl=https://qm.qq.com/q/menu"));
         }
-    }
-
-    [Fact]
-    public void ErrorDialogShowsTheEmptyLibraryAndCloses()
-    {
-        string data = TestServer.DataCopy();
-        File.WriteAllText(Path.Combine(data, "Xiuxian.dat"), "{\"data\":[]}");
-        File.WriteAllText(Path.Combine(data, "Magic.dat"), "{\"data\":[]}");
-        using (TestServer server = new TestServer(data))
-        using (GameRun game = new GameRun { Server = server.Url })
-        {
-            string output = game.Play("tap " + Menu + "Access\ntap " + Menu + "ChoseWorldBg/ChoseBtn\n"
-                + "tap GameRoot/Canvas/TalentPage/ScrollView/Viewport/Content/TalentCard(Clone)[0]/Box\n"
-                + "tap GameRoot/Canvas/TalentPage/ConfirmBtn\ntap GameRoot/Canvas/PropertyPage/StartBtn\n"
-                + "tap GameRoot/Canvas/PlayingPage/PlayingUI(Clone)\nscreen\ntap GameRoot/Canvas/ErrorDialog/Bg/Button\nwait 3\nscreen\n");
-            string[] screens = output.Split("> tap GameRoot/Canvas/ErrorDialog/Bg/Button");
-            Assert.Contains("GameRoot/Canvas/ErrorDialog/Bg/Title: 事件库有更新，请更新事件库", screens[0]);
-            Assert.Contains("GameRoot/Canvas/ErrorDialog/Bg/Content: 当前版本：1.1.5\\n当前事件库：", screens[0]);
-            Assert.DoesNotContain("ErrorDialog", screens[1]);
-            Assert.DoesNotContain("Application.Quit", screens[1]);
-            Assert.Contains("[page] Loading\n[page] LoginPage", screens[1]);
-        }
-        Directory.Delete(data, true);
     }
 }

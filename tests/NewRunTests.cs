@@ -40,7 +40,7 @@ static class Road
     }
 
     public static void Trained(GameRun g, int refreshes = 0) => g.Write("Player.sav",
-        "{\"powerAtt\":10,\"wisdomAtt\":20,\"physiqueAtt\":30,\"familyAtt\":40,\"upDateTime\":\"12/31/2099 00:00:00\",\"upDateTalentsCount\":" + refreshes + "}");
+        "{\"powerAtt\":10,\"wisdomAtt\":20,\"physiqueAtt\":30,\"familyAtt\":40,\"upDateTime\":\"" + new DateTime(2099, 12, 31) + "\",\"upDateTalentsCount\":" + refreshes + "}");
 
     public static string[] Names(string screen) => Regex.Matches(screen, "Box/Button/Text: (.+)").Select(m => m.Groups[1].Value).ToArray();
 
@@ -129,9 +129,13 @@ public class NewRunTests
     {
         using GameRun game = new GameRun();
         Road.Trained(game);
-        string[] screens = game.Play(Road.Talents() + "screen\n" + Road.Pick(0) + Road.Go + "screen\nlook GameRoot/Audio/XiuXianAudio\n").Split("> screen");
+        string output = game.Play(Road.Talents() + "screen\n" + Road.Pick(0) + Road.Go + "screen\nlook GameRoot/Audio/XiuXianAudio\n");
+        string[] screens = output.Split("> screen");
         Assert.InRange(Road.Names(screens[1]).Length, 1, 10);
-        Road.Has(screens[0], "随机世界：1");
+        // The server is down: the menu opens, nothing is cached and the run reads StreamingAssets.
+        Assert.Contains("Cannot connect to destination host", output);
+        Road.Has(screens[0], "[page] LoginPage", "随机世界：1");
         Road.Has(screens[2], "Title/str/Num: 10", "Title/fam/Num: 40", "Title: 1岁：", "Content: 你出生在山脚下的一个农家。", "XiuXianAudio shown playing");
+        Assert.False(game.Has("Xiuxian.dat") || game.Has("Magic.dat"));
     }
 }

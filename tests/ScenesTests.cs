@@ -71,7 +71,6 @@ public class ScenesTests
             game.Play("");
             string friends = game.Read("FriendsShip.sav").Replace(" ", "");
             game.Write("FriendsShip.sav", friends.Replace("\"id\":1,\n\"whetherLock\":0", "\"id\":1,\n\"whetherLock\":2"));
-            Assert.Contains("\"whetherLock\":2", game.Read("FriendsShip.sav"));
             game.Play("", "Main", "OldPackage");
             Assert.Contains("\"id\":1,\n\"whetherLock\":0", game.Read("FriendsShip.sav").Replace(" ", ""));
         }

@@ -22,23 +22,4 @@ public class StartTests
             Assert.Equal("5 0 5", chose["choseWorldNum"] + " " + chose["PlayingNum"] + " " + chose["advGiveNum"]);
         }
     }
-
-    [Fact]
-    public void AStartAfterTheSavedDayResetsTheDailyCounts()
-    {
-        using (GameRun game = new GameRun())
-        {
-            game.Play("");
-            game.Write("Player.sav", game.Read("Player.sav").Replace("\"resetUnmber\":1", "\"resetUnmber\":0")
-                .Replace("\"upDateTalentsCount\":0", "\"upDateTalentsCount\":7")
-                .Replace(LitJson.JsonMapper.ToObject(game.Read("Player.sav"))["upDateTime"].ToString(), "01/01/2020 00:00:00"));
-            game.Write("ChoseWorld.sav", "{\"choseWorldNum\":5,\"PlayingNum\":0,\"advGiveNum\":0}");
-            game.Play("");
-            LitJson.JsonData player = LitJson.JsonMapper.ToObject(game.Read("Player.sav"));
-            Assert.Equal(1, (int)player["resetUnmber"]);
-            Assert.Equal(0, (int)player["upDateTalentsCount"]);
-            Assert.NotEqual("01/01/2020 00:00:00", player["upDateTime"].ToString());
-            Assert.Equal(5, (int)LitJson.JsonMapper.ToObject(game.Read("ChoseWorld.sav"))["advGiveNum"]);
-        }
-    }
 }
