@@ -147,12 +147,18 @@ public class ADMgr : MonoBehaviour
 
         private void loginSuccess(string sessionId)
         {
-            onSuccessAction.Invoke(sessionId);
+            Dispatcher.Run(() =>
+            {
+                onSuccessAction.Invoke(sessionId);
+            });
         }
 
         private void loginFail()
         {
-            onFailAction.Invoke();
+            Dispatcher.Run(() =>
+            {
+                onFailAction.Invoke();
+            });
         }
 
         private void loginCancel()

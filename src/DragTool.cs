@@ -143,6 +143,12 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
     public void OnEndDrag(PointerEventData eventData)
     {
         Debug.Log(eventData.pointerEnter);
+        if (go == null)
+        {
+            scrollRect.OnEndDrag(eventData);
+            haveGift = false;
+            return;
+        }
         if(eventData.pointerEnter == null)
         {
             Destroy(go);
@@ -153,12 +159,6 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
             Debug.Log("送的对象不是白洛竹");
             Destroy(go);
             go = null;
-            return;
-        }
-        if (go == null)
-        {
-            scrollRect.OnEndDrag(eventData);
-            haveGift = false;
             return;
         }
 

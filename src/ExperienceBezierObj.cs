@@ -20,7 +20,6 @@ public class ExperienceBezierObj : MonoBehaviour
     {
         startTime = 0;
         time = 1.2f;
-        curvePos = InsCurPos(curvPos); //获取中间位置
     }
 
     //执行Move
@@ -40,6 +39,11 @@ public class ExperienceBezierObj : MonoBehaviour
     /// </summary>
     void Show()
     {
+        // Each flight, including one from the pool after SetActive(true), takes its own middle point.
+        if (startTime == 0)
+        {
+            curvePos = InsCurPos(curvPos); //获取中间位置
+        }
         startTime += Time.deltaTime;
         StartCoroutine(TrailTime());
         Vector3 pos = Bezier(starPos, curvePos, enPos, startTime / time);

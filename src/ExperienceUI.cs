@@ -313,7 +313,12 @@ public class ExperienceUI : MonoBehaviour
         upgradeBtn.onLongPress.AddListener(BodyBlingTwo); //长按特效事件函数
 
 
-        // AwardAdvObj is bound only in the non-fantasy layout, so these listeners depend on it.
+        // AwardAdvObj is bound only in the non-fantasy layout, so these listeners are registered
+        // only there.
+        if (GameMgr.Instance.IsNewFantasyWorldScene())
+        {
+            return;
+        }
         AwardAdvObj.transform.Find("AwardAdvBg/BtnYes").GetComponent<Button>().onClick.AddListener(() =>
         { //机缘广告面板的是按钮点击事件
             isType = 2;
@@ -439,8 +444,8 @@ public class ExperienceUI : MonoBehaviour
     private void stimulateCllBlck(bool isOk)
     {
         Debug.Log("回调value：" + isOk.ToString());
-        // Any other result, including a failed reset ad or any callback while isType is not 1,
-        // sets the reset count to 0.
+        // A failed reset ad sets the reset count to 0. A result for another ad (isType not 1)
+        // leaves the count alone.
         if (isOk && isType == 1) //成功播放广告了
         {
             // The reward changes run through UnityMainThread, so Unity objects and save data are
@@ -468,7 +473,7 @@ public class ExperienceUI : MonoBehaviour
             });
 
         }
-        else
+        else if (isType == 1)
         { //广告失败了
             playerSaveData_m.resetUnmber = 0; //广告回调没成功返回false标记重置次数
         }
@@ -863,11 +868,11 @@ public class ExperienceUI : MonoBehaviour
         }
         else
         {//广告
-            // All terms are int, so the division level / (level + gAwardPro) truncates. With level
-            // 20 and gAwardPro 5, it is 20 / 25 = 0, giving awardExp equal to the full
-            // requirement. The shown value then varies by a tenth of the requirement either way.
-            awardExp = upgradeProgressExp *
-                       (1 - playerSaveData_m.level / (playerSaveData_m.level + GameMgr.Instance.awardData.gAwardPro));
+            // The share level / (level + gAwardPro) is taken off the requirement. With level 20
+            // and gAwardPro 5, it is 20 / 25 = 0.8, giving a fifth of the requirement. The shown
+            // value then varies by a tenth of the requirement either way.
+            awardExp = (int)(upgradeProgressExp *
+                       (1 - (float)playerSaveData_m.level / (playerSaveData_m.level + GameMgr.Instance.awardData.gAwardPro)));
             awardUpExp = UnityEngine.Random.Range(awardExp - upgradeProgressExp / 10,
                 awardExp + upgradeProgressExp / 10);
         }
@@ -894,7 +899,7 @@ public class ExperienceUI : MonoBehaviour
                 isUpda = true;
                 // For ad orbs the reward is held until the ad callback. That callback queues
                 // thisGoldExp and spends one local award count.
-                thisGoldExp = awardExp;
+                thisGoldExp = awardUpExp;
                 thisGold = awardBtnObjClone;
                 Destroy(awardBtnObjClone);
                 AwardAdvObj.gameObject.SetActive(true);

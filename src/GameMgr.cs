@@ -554,7 +554,7 @@ public class GameMgr : MonoBehaviour
     public void ShowNativeBanner(int _pos)
     {
         //广告加载失败，则显示自绘广告
-        _nativeInter.SetActive(true);
+        _nativeBanner.SetActive(true);
     }
 
     public void ShowNativeInter()

@@ -56,7 +56,7 @@ public class GiftCodeUI : MonoBehaviour
     private GameObject endPosText;
 
     /// <summary>
-    /// Every redeemed code appended with no separator, persisted under the LiBaoMa key.
+    /// Every redeemed code, each after a comma, persisted under the LiBaoMa key.
     /// </summary>
     private string libaomaList = "";
 
@@ -132,9 +132,9 @@ public class GiftCodeUI : MonoBehaviour
             StartCoroutine(TipsCtrl("您输入非法字符", isOk: false));
             return;
         }
-        // Substring check on the concatenated history, so a new code that is contained in an
-        // earlier one (or spans two joined codes) is rejected as already redeemed.
-        if (libaomaList.Contains(inputAct))
+        // Whole codes are compared, so a new code that is only part of an earlier one, or spans
+        // two stored codes, still goes to the server.
+        if (Array.IndexOf(libaomaList.Split(','), inputAct) >= 0)
         {
             sendGiftBtn.interactable = true;
             StartCoroutine(TipsCtrl("已经兑换过该礼包码", isOk: false));
@@ -153,14 +153,14 @@ public class GiftCodeUI : MonoBehaviour
                     if (int.Parse(GiftJson["data"]["use"].ToString()) != 0)
                     {
                         playerSaveData.unExperience += int.Parse(GiftJson["data"]["use"].ToString());
-                        libaomaList += inputAct;
+                        libaomaList += "," + inputAct;
                         PlayerPrefs.SetString(LiBaoMa, libaomaList);
                         isLingyuan = true;
                     }
                     else if (int.Parse(GiftJson["data"]["talent"].ToString()) != 0)
                     {
                         playerSaveData.upDateTalentsCount += int.Parse(GiftJson["data"]["talent"].ToString());
-                        libaomaList += inputAct;
+                        libaomaList += "," + inputAct;
                         PlayerPrefs.SetString(LiBaoMa, libaomaList);
                         isLingyuan = false;
                     }

@@ -152,9 +152,9 @@ public class LoadingPageUI : MonoBehaviour
         string url = ((!GameMgr.Instance.IsNewFantasyWorldScene()) ? Utility.XIUXIANEVENTSVERSION : Utility.XIUXIANEVENTSVERSION);
         HttpRequest.Instance.HttpPost(url, http, "POST", delegate(bool isOk, string res)
         {
-            if (isOk)
+            // An empty success response is handled as a failure, so loading still ends.
+            if (isOk && res != "")
             {
-                // An empty success response leaves loading where it is, with no state change.
                 if (res != "")
                 {
                     // Versions are compared as floats, so "1.10" reads as 1.1 and is not newer
@@ -258,7 +258,7 @@ public class LoadingPageUI : MonoBehaviour
         slider.value = 0f;
         HttpRequest.Instance.StartGet(Utility.XIUXIANTURL, dictionary, "GET", delegate(bool isOk, string res)
         {
-            if (isOk)
+            if (isOk && res != "")
             {
                 if (res != "")
                 {
@@ -293,7 +293,7 @@ public class LoadingPageUI : MonoBehaviour
         slider.value = 0f;
         HttpRequest.Instance.StartGet(Utility.MOFAEVENTSVERSION, dictionary, "GET", delegate(bool isOk, string res)
         {
-            if (isOk)
+            if (isOk && res != "")
             {
                 if (res != "")
                 {
@@ -329,7 +329,7 @@ public class LoadingPageUI : MonoBehaviour
         slider.value = 0f;
         HttpRequest.Instance.StartGet(Utility.UCOMMIT, dictionary, "POST", delegate(bool isOk, string res)
         {
-            if (isOk)
+            if (isOk && res != "")
             {
                 if (res != "")
                 {

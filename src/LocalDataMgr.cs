@@ -162,6 +162,7 @@ public class LocalDataMgr : MonoBehaviour
             resLength = Math.Ceiling(unityWebRequest.downloadedBytes / 1024.0);
             res = unityWebRequest.downloadHandler.text;
         }
+        unityWebRequest.Dispose();
     }
 
     /// <summary>
@@ -357,9 +358,9 @@ public class LocalDataMgr : MonoBehaviour
     public void InitFriendsListData()
     {
         string savePath = string.Format("{0}/{1}", PERSISTENT_PATH, "FriendsShip.sav");
-        // Existing companion data is loaded; LoadFriendsData returns null when fewer than two
-        // companions are stored.
-        if (Inst.IsPathHas(savePath))
+        // Existing companion data is loaded. A file that LoadFriendsData cannot read, or that holds
+        // fewer than two companions, is handled as a missing one below.
+        if (Inst.IsPathHas(savePath) && LoadFriendsData() != null)
         {
             GameMgr.Instance.friendsSaveData = LoadFriendsData();
             if (GameMgr.Instance.OldPackage)
@@ -727,7 +728,9 @@ public class LocalDataMgr : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e);
-            friendsSaveData = null;
+            // A malformed file is replaced by the defaults, as a missing one is.
+            File.Delete(savePath);
+            friendsSaveData = LoadChoseWorldData();
         }
 
         return friendsSaveData;

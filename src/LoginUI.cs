@@ -234,18 +234,6 @@ public class LoginUI : MonoBehaviour
                 delayTime = 0;
             }
         }
-
-        // This block also adds deltaTime and resets at 15, so the timer advances twice per frame
-        // while IsBanner is "1". The effective periods are then about 7.5 seconds, and the
-        // 20-second branch is reached only if delayTime climbs past 15 in a single frame.
-        if (GameMgr.Instance.IsBanner == "1")
-        {
-            if (delayTime >= 15)
-            {
-                delayTime = 0;
-            }
-            delayTime += Time.deltaTime;
-        }
     }
 
     private void OnDisable()
@@ -425,9 +413,9 @@ public class LoginUI : MonoBehaviour
                         // through as adult.
                         if (JudgeHoliday.JudIsGame(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day))
                         {
-                            // Hour 20 and hour 21 both pass, so on a day JudIsGame accepts, play
-                            // is open from 20:00 up to 21:59, not just one hour.
-                            if (DateTime.Now.Hour >= 20 && DateTime.Now.Hour <= 21)
+                            // Only hour 20 passes, so on a day JudIsGame accepts, play is open from
+                            // 20:00 up to 20:59.
+                            if (DateTime.Now.Hour >= 20 && DateTime.Now.Hour < 21)
                             {
                                 Debug.Log("周末晚上8-9点可用玩");
                                 // Entry into the world is deferred by 0.1 seconds through Invoke,
@@ -476,9 +464,9 @@ public class LoginUI : MonoBehaviour
                     {
                         if (JudgeHoliday.JudIsGame(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day))
                         {
-                            // Same hour window as the Access button (20:00 to 21:59); both copies
+                            // Same hour window as the Access button (20:00 to 20:59); both copies
                             // must be changed together or the two buttons will disagree.
-                            if (DateTime.Now.Hour >= 20 && DateTime.Now.Hour <= 21)
+                            if (DateTime.Now.Hour >= 20 && DateTime.Now.Hour < 21)
                             {
                                 Debug.Log("周末晚上8-9点可用玩");
                                 GameMgr.Instance.jiyuanTips = false;

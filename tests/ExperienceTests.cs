@@ -120,10 +120,10 @@ public class ExperienceTests
         using (TestServer server = new TestServer())
         using (GameRun game = new GameRun { Server = server.Url })
         {
-            game.Write("Player.sav", Player(0, 0, 0, 0, 1, 1, 0, 0, 1, 3));
+            game.Write("Player.sav", Player(0, 0, 0, 0, 20, 20, 0, 0, 1, 3));
             string adv = P + "AwardAdv/AwardAdvBg/";
             string output = game.Play(Open + "wait 8\nscreen\ntap " + P + "Award/AwardBtn1(Clone)\nscreen\ntap " + adv + "BtnNo\nwait 1\nscreen\n"
-                + "wait 22\ntap " + P + "Award/AwardBtn1(Clone)\ntap " + adv + "BtnYes\nwait 2\nscreen\n" + Back);
+                + "wait 22\nscreen\ntap " + P + "Award/AwardBtn1(Clone)\ntap " + adv + "BtnYes\nwait 2\nscreen\n" + Back);
             string[] s = Screens(output);
             // Orbs at 3 s, then every 1 to 3 s: three in 8 s, the third an ad orb.
             Assert.Equal(3, Regex.Matches(s[1], @"\[button\] .*/Award/AwardBtn\d\(Clone\)").Count);
@@ -131,8 +131,13 @@ public class ExperienceTests
             Assert.DoesNotContain("[button] " + adv, s[3]);
             Assert.Contains("灵元：0", s[3]);
             Assert.DoesNotContain("error:", output);
-            Assert.Contains("灵元：150", s[4]);
-            Assert.Contains("\"unExperience\":150,", game.Read("Player.sav"));
+            // Level 20 needs 1100; the ad share 20 / (20 + gaward 20) leaves 550, give or take 110.
+            // The orb pays what it shows, and the free reset stays.
+            int shown = int.Parse(Regex.Match(s[4], @"/Award/AwardBtn1\(Clone\)/Text: (\d+)").Groups[1].Value);
+            Assert.InRange(shown, 440, 659);
+            Assert.Contains("灵元：" + shown + "\n", s[5]);
+            Assert.Contains("\"unExperience\":" + shown + ",", game.Read("Player.sav"));
+            Assert.Contains("\"resetUnmber\":1,", game.Read("Player.sav"));
             Assert.Contains("\"localAwardNumber\":2,\"awardFrequency\":1", game.Read("Player.sav"));
         }
     }

@@ -108,6 +108,22 @@ public class FriendsTests
     }
 
     [Fact]
+    public void UnreadableCompanionAndWorldSavesAreWrittenAgainAtStart()
+    {
+        using (GameRun game = OldPlayer(0, "giftNumber=0"))
+        {
+            Edit(game, "Player.sav", p => p["upDateTime"] = new DateTime(2020, 1, 1).ToString());
+            game.Write("FriendsShip.sav", "{");
+            game.Write("ChoseWorld.sav", "{");
+            string output = game.Play(Open + "screen\n");
+            Assert.DoesNotContain("NullReferenceException", output);
+            Assert.Contains(Page + "/GiftNumber: 剩余礼物：3/3", output);
+            Assert.Equal(3, Saved(game, "FriendsShip.sav", "giftNumber"));
+            Assert.Equal(5, (int)JsonNode.Parse(game.Read("ChoseWorld.sav"))["advGiveNum"]);
+        }
+    }
+
+    [Fact]
     public void AStartAfterTheSavedDayResetsTheDailyCountsAndGiftsAndLockTwoGildsTheButton()
     {
         using (GameRun game = OldPlayer(0, "giftNumber=0"))

@@ -70,9 +70,11 @@ public class GiftCodeTests
         using (TestServer server = new TestServer())
         using (GameRun game = new GameRun { Server = server.Url })
         {
-            // The server knows only "tianfu5".
+            // The server knows only "tianfu5"; an earlier code that holds it is another code.
+            game.Write("PlayerPrefs.json", "{\"libaoma\":\"tianfu50\"}");
             string output = game.Play(Redeem("TianFu5"));
             Assert.Equal(5, Saved(game, "upDateTalentsCount"));
+            Assert.Contains("\"libaoma\": \"tianfu50,tianfu5\"", game.Read("PlayerPrefs.json"));
             Assert.Contains(Mod + "/Tips: 恭喜你获得天赋刷新次数：+5", output);
         }
     }

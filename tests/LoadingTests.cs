@@ -97,18 +97,45 @@ public class LoadingTests
     [Fact]
     public void FailedWorldDownloadKeepsItsOldVersionAndTheRunReadsStreamingAssets()
     {
+        // No world on the server, then an empty answer for it.
+        foreach (bool empty in new[] { false, true })
+        {
+            string data = TestServer.DataCopy();
+            if (empty)
+            {
+                File.WriteAllText(Path.Combine(data, "Xiuxian.dat"), "");
+            }
+            else
+            {
+                File.Delete(Path.Combine(data, "Xiuxian.dat"));
+            }
+            using (TestServer server = new TestServer(data))
+            using (GameRun game = new GameRun { Server = server.Url })
+            {
+                string output = game.Play(Run);
+                Assert.Contains("[page] LoginPage", output);
+                Assert.False(game.Has("Xiuxian.dat"));
+                Assert.True(game.Has("Magic.dat") && game.Has("XiuXianTalents.dat") && game.Has("MohuanTalents.dat"));
+                // Retried next launch: the world's version stays; the others are recorded.
+                Assert.Contains("{\"version\":\"1\",\"MagicVersion\":\"1\",\"XiuXianTalentVersion\":\"1\",\"MagicTalentVersion\":\"1\",", game.Read("Config.dat"));
+                Assert.Contains(FirstCard(output), Asset("Xiuxian.dat") + Asset("Magic.dat"));
+            }
+        }
+    }
+
+    [Fact]
+    public void AnEmptyVersionAnswerEndsLoadingAsAFailure()
+    {
         string data = TestServer.DataCopy();
-        File.Delete(Path.Combine(data, "Xiuxian.dat"));
+        File.WriteAllText(Path.Combine(data, "version.json"), "");
         using (TestServer server = new TestServer(data))
         using (GameRun game = new GameRun { Server = server.Url })
         {
-            string output = game.Play(Run);
-            Assert.Contains("[page] LoginPage", output);
-            Assert.False(game.Has("Xiuxian.dat"));
-            Assert.True(game.Has("Magic.dat") && game.Has("XiuXianTalents.dat") && game.Has("MohuanTalents.dat"));
-            // Retried next launch: the world's version stays; the others are recorded.
-            Assert.Contains("{\"version\":\"1\",\"MagicVersion\":\"1\",\"XiuXianTalentVersion\":\"1\",\"MagicTalentVersion\":\"1\",", game.Read("Config.dat"));
-            Assert.Contains(FirstCard(output), Asset("Xiuxian.dat") + Asset("Magic.dat"));
+            Assert.Contains("[page] LoginPage", game.Play(""));
+            foreach (string name in Cached)
+            {
+                Assert.False(game.Has(name), name);
+            }
         }
     }
 

@@ -108,7 +108,7 @@ public class MenuTests
         {
             // The game's clock is set by its time zone: 20:xx is in the hours, 14:xx outside. Today
             // unlisted (Friday to Sunday decide), or listed as a holiday or not.
-            foreach ((int hour, string listed) in new[] { (20, null), (20, "true"), (20, "false"), (14, "true") })
+            foreach ((int hour, string listed) in new[] { (20, null), (20, "true"), (20, "false"), (14, "true"), (21, "true") })
             {
                 int offset = (hour - DateTime.UtcNow.Hour + 24) % 24;
                 offset -= offset > 14 ? 24 : 0;
@@ -125,6 +125,10 @@ public class MenuTests
                 Assert.Equal(goesOn, output.Contains("[button] " + Menu + "ChoseWorldBg/ChoseBtn"));
                 Assert.Equal(!goesOn, output.Contains("[button] " + Menu + "AgeTips/Return"));
             }
+            // Strengthen keeps the same hours: 21:xx on a listed holiday.
+            string strengthen = game.Play("tap " + Menu + "Strengthen\nscreen\n", "Main", "IsRealName=1");
+            Assert.Contains("超出规定时间", strengthen);
+            Assert.DoesNotContain("ExperiencePage", strengthen);
 
             game.Write("PlayerPrefs.json", "{\"isRealName\":1}");
             string adult = game.Play("tap " + Menu + "Access\nscreen\n", "Main", "IsRealName=1");

@@ -35,6 +35,7 @@ public class ScenesTests
             Assert.Contains(Life + "/OverGame_F(Clone)/OverBg/OverText: 享年：7岁\\n禁咒反噬\\n身死道消", output);
             Assert.Contains("GameRoot/Canvas/ExperiencePage/UEbox/GameObject/Font/Text: 灵元：0", output);
             Assert.Contains("[button] GameRoot/Canvas/ExperiencePage/Box/ReturnUpBtn", output);
+            Assert.DoesNotContain("Exception", output);
             Assert.DoesNotContain("POST /app/rawardswitch/", GameServer.Requests.Skip(seen));
         }
     }
