@@ -155,46 +155,43 @@ public class LoadingPageUI : MonoBehaviour
             // An empty success response is handled as a failure, so loading still ends.
             if (isOk && res != "")
             {
-                if (res != "")
+                // Versions are compared as floats, so "1.10" reads as 1.1 and is not newer
+                // than "1.9".
+                float num = float.Parse(JObject.Parse(res)["data"][0]["nowresions"].ToString());
+                MagicVersion = float.Parse(JObject.Parse(res)["data"][0]["mofaresions"].ToString());
+                XiuXianTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["nowtalent"].ToString());
+                MagicTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["mofatalent"].ToString());
+                GameMgr.Instance.GetNotice = JObject.Parse(res)["data"][0]["notice"].ToString();
+                string[] collection = JObject.Parse(res)["data"][0]["delid"].ToString().Split(',');
+                // Ids are appended on every call, so repeated calls can add duplicates.
+                GameMgr.Instance.DeadIdList.AddRange(collection);
+                if (GameMgr.Instance.IsNewFantasyWorldScene())
                 {
-                    // Versions are compared as floats, so "1.10" reads as 1.1 and is not newer
-                    // than "1.9".
-                    float num = float.Parse(JObject.Parse(res)["data"][0]["nowresions"].ToString());
-                    MagicVersion = float.Parse(JObject.Parse(res)["data"][0]["mofaresions"].ToString());
-                    XiuXianTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["nowtalent"].ToString());
-                    MagicTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["mofatalent"].ToString());
-                    GameMgr.Instance.GetNotice = JObject.Parse(res)["data"][0]["notice"].ToString();
-                    string[] collection = JObject.Parse(res)["data"][0]["delid"].ToString().Split(',');
-                    // Ids are appended on every call, so repeated calls can add duplicates.
-                    GameMgr.Instance.DeadIdList.AddRange(collection);
-                    if (GameMgr.Instance.IsNewFantasyWorldScene())
+                    GetMagicAppVersion();
+                }
+                else if (compareVersion(appVersion, "1.1.5"))
+                {
+                    if (num > float.Parse(GameMgr.Instance._gameSystem.version))
                     {
-                        GetMagicAppVersion();
-                    }
-                    else if (compareVersion(appVersion, "1.1.5"))
-                    {
-                        if (num > float.Parse(GameMgr.Instance._gameSystem.version))
-                        {
-                            GetWorldData(num);
-                        }
-                        else
-                        {
-                            slider.value = 0f;
-                            GameMgr.Instance.XiuxianWorldDara = LocalDataMgr.Instance.ReadLoaclPath(Application.persistentDataPath + "/Xiuxian.dat");
-                            SwichWorldTalents(1);
-                        }
-                    }
-                    else if (num > float.Parse(GameMgr.Instance._gameSystem.version))
-                    {
-                        GetWorldDataOldUrl(num);
+                        GetWorldData(num);
                     }
                     else
                     {
                         slider.value = 0f;
-                        GetMagicAppVersion();
+                        GameMgr.Instance.XiuxianWorldDara = LocalDataMgr.Instance.ReadLoaclPath(Application.persistentDataPath + "/Xiuxian.dat");
+                        SwichWorldTalents(1);
                     }
-                    return;
                 }
+                else if (num > float.Parse(GameMgr.Instance._gameSystem.version))
+                {
+                    GetWorldDataOldUrl(num);
+                }
+                else
+                {
+                    slider.value = 0f;
+                    GetMagicAppVersion();
+                }
+                return;
             }
             else
             {
@@ -260,18 +257,15 @@ public class LoadingPageUI : MonoBehaviour
         {
             if (isOk && res != "")
             {
-                if (res != "")
-                {
-                    LocalDataMgr.Instance.WriteLoaclPath("Xiuxian.dat", res);
-                    GameMgr.Instance.XiuxianWorldDara = res;
-                    double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
-                    GameMgr.Instance._gameSystem.xiuXianDataSize = dataSizeNow.ToString();
-                    // The version is saved only after the file is written, so a failed download is
-                    // retried next launch.
-                    GameMgr.Instance._gameSystem.version = version.ToString();
-                    SwichWorldTalents(1);
-                    return;
-                }
+                LocalDataMgr.Instance.WriteLoaclPath("Xiuxian.dat", res);
+                GameMgr.Instance.XiuxianWorldDara = res;
+                double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
+                GameMgr.Instance._gameSystem.xiuXianDataSize = dataSizeNow.ToString();
+                // The version is saved only after the file is written, so a failed download is
+                // retried next launch.
+                GameMgr.Instance._gameSystem.version = version.ToString();
+                SwichWorldTalents(1);
+                return;
             }
             else
             {
@@ -295,16 +289,13 @@ public class LoadingPageUI : MonoBehaviour
         {
             if (isOk && res != "")
             {
-                if (res != "")
-                {
-                    LocalDataMgr.Instance.WriteLoaclPath("Magic.dat", res);
-                    GameMgr.Instance.MagicWorldData = res;
-                    double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
-                    GameMgr.Instance._gameSystem.magicDataSize = dataSizeNow.ToString();
-                    GameMgr.Instance._gameSystem.MagicVersion = version.ToString();
-                    SwichWorldTalents(0);
-                    return;
-                }
+                LocalDataMgr.Instance.WriteLoaclPath("Magic.dat", res);
+                GameMgr.Instance.MagicWorldData = res;
+                double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
+                GameMgr.Instance._gameSystem.magicDataSize = dataSizeNow.ToString();
+                GameMgr.Instance._gameSystem.MagicVersion = version.ToString();
+                SwichWorldTalents(0);
+                return;
             }
             else
             {
@@ -331,18 +322,15 @@ public class LoadingPageUI : MonoBehaviour
         {
             if (isOk && res != "")
             {
-                if (res != "")
-                {
-                    LocalDataMgr.Instance.WriteLoaclPath("Xiuxian.dat", res);
-                    double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
-                    GameMgr.Instance._gameSystem.xiuXianDataSize = dataSizeNow.ToString();
-                    GameMgr.Instance._gameSystem.version = version.ToString();
-                    // Start is set before the magic check, which may still be running while the
-                    // game starts.
-                    GameMgr.Instance._gameStates = Utility.GameStates.Start;
-                    GetMagicAppVersion();
-                    return;
-                }
+                LocalDataMgr.Instance.WriteLoaclPath("Xiuxian.dat", res);
+                double dataSizeNow = LocalDataMgr.Instance.GetDataSizeNow(res);
+                GameMgr.Instance._gameSystem.xiuXianDataSize = dataSizeNow.ToString();
+                GameMgr.Instance._gameSystem.version = version.ToString();
+                // Start is set before the magic check, which may still be running while the
+                // game starts.
+                GameMgr.Instance._gameStates = Utility.GameStates.Start;
+                GetMagicAppVersion();
+                return;
             }
             else
             {
