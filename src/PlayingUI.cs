@@ -374,24 +374,24 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
             return;
         }
 
-        GameObject item = Instantiate(_overGame, this.transform);
+        GameObject summary = Instantiate(_overGame, this.transform);
         // WorldIndex 1..3 maps to sprite index 0..2. Any other index keeps the prefab's default
         // sprites.
         switch (GameMgr.Instance.WorldIndex)
         {
             case 1:
-                item.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[0];
-                item.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[0];
+                summary.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[0];
+                summary.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[0];
 
                 break;
             case 2:
-                item.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[1];
-                item.transform.Find("OverBg/OverText").GetComponent<Text>().color = Color.black;
-                item.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[1];
+                summary.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[1];
+                summary.transform.Find("OverBg/OverText").GetComponent<Text>().color = Color.black;
+                summary.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[1];
                 break;
             case 3:
-                item.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[2];
-                item.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[2];
+                summary.transform.Find("OverBg").GetComponent<Image>().sprite = _overBg[2];
+                summary.transform.Find("OverBg/ReturnBtn").GetComponent<Image>().sprite = _overReturn[2];
                 break;
         }
     }
@@ -475,13 +475,13 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
             // untouched.
             if (ArithmeticMgr.jsonData == null || ArithmeticMgr.data.Count == 0)
             {
-                string str = string.Format(
+                string errorDetails = string.Format(
                     "当前版本：{0}\n当前事件库：{1}\n当前网络情况：{2}\n当前事件库大小：{3}kb",
                     Application.version,
                     GameMgr.Instance._gameSystem.version,
                     Application.internetReachability.ToString(),
                     GameMgr.Instance._gameSystem.xiuXianDataSize);
-                GameMgr.Instance.OpenErrorUI("事件库有更新，请更新事件库",  str, false);
+                GameMgr.Instance.OpenErrorUI("事件库有更新，请更新事件库",  errorDetails, false);
                 GameMgr.Instance.PlayingObj = this.gameObject;
                 TalentList.tempList.Clear();
                 TalentList.talentList.Clear();
@@ -552,25 +552,25 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
                 Debug.Log("玩家死亡，游戏结束");
 
                 DeathProfession = DicProfession.FindProfessionDic(PlayerMod.isProfession);
-                Dictionary<string, string> dicPSC = new Dictionary<string, string>();
+                Dictionary<string, string> deathParams = new Dictionary<string, string>();
                  //玩家死亡的属性
                 if (GameMgr.Instance.isTestPackage)
                 {
-                    dicPSC["tapTest"] = DeathProfession;
+                    deathParams["tapTest"] = DeathProfession;
                 }
                 else if (GameMgr.Instance.IsNewFantasyWorldScene())
                 {
-                    dicPSC["mofa"] = DeathProfession;
+                    deathParams["mofa"] = DeathProfession;
                 }
-                else if (GameMgr.Instance.WHICHWORLD == 1)
+                else if (GameMgr.Instance.WHICHWORLD == Utility.WorldType.CultivationWorld)
                 {
-                    dicPSC["xiuxian"] = DeathProfession;
+                    deathParams["xiuxian"] = DeathProfession;
                 }
                 else
                 {
-                    dicPSC["xiuxian"] = "mofaDie";
+                    deathParams["xiuxian"] = "mofaDie";
                 }
-                UmengMgr.Instance.PlayerDeadType(dicPSC);
+                UmengMgr.Instance.PlayerDeadType(deathParams);
 
                 //彻底清除临时天赋
                 TalentList.tempList.Clear();
@@ -665,33 +665,32 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
                     ArithmeticMgr.AlgStart(_mainData, true); //读档算法
                 }
                 // 统计看视频复活
-                Dictionary<string, string> dicPSC = new Dictionary<string, string>();
+                Dictionary<string, string> revivalParams = new Dictionary<string, string>();
                 if (GameMgr.Instance.isTestPackage)
                 {
-                    dicPSC["tapTest"] = "fuhuo";
+                    revivalParams["tapTest"] = "fuhuo";
                 }
                 else if (GameMgr.Instance.IsNewFantasyWorldScene())
                 {
-                    dicPSC["mofa"] = "fuhuo";
+                    revivalParams["mofa"] = "fuhuo";
                 }
                 else
                 {
-                    dicPSC["xiuxian"] = "fuhuo";
+                    revivalParams["xiuxian"] = "fuhuo";
                 }
-                UmengMgr.Instance.RewardAD(dicPSC);
+                UmengMgr.Instance.RewardAD(revivalParams);
                 UmengMgr.Instance.submit_payment("复活");
 
 
                 // The algorithm restarted above is expected to have queued the next event.
-                JsonData dataTemp = ArithmeticMgr.randerList.Dequeue(); //将数据送进队列中大首位
+                JsonData nextEvent = ArithmeticMgr.randerList.Dequeue(); //将数据送进队列中大首位
                 states = ArithmeticMgr.attributeQueue.Dequeue();
-                string revivalBuilder = "【你在此阶段复活成功】";
+                string revivalMarker = "【你在此阶段复活成功】";
 
-                JsonData data = dataTemp;
                 // The marker tells the player that revival worked. RanderList removes it again
                 // when the event is shown later with isRevival 1.
-                data["content"] = data["content"]?.ToString() + revivalBuilder;
-                _mainData = dataTemp;
+                nextEvent["content"] = nextEvent["content"]?.ToString() + revivalMarker;
+                _mainData = nextEvent;
                 // RenderToData is called directly, not RanderList, so the type switch is skipped
                 // and this event cannot end the run again at once.
                 RenderToData(_mainData, states, 0);
@@ -719,8 +718,7 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
             // Removes the marker added on revival, so text redrawn from a save does not show it.
             if (data["content"].ToString().Contains("【你在此阶段复活成功】"))
             {
-                string str = Regex.Replace(data["content"].ToString(), "【你在此阶段复活成功】", string.Empty, RegexOptions.Compiled);
-                data["content"] = str;
+                data["content"] = Regex.Replace(data["content"].ToString(), "【你在此阶段复活成功】", string.Empty, RegexOptions.Compiled);
             }
         }
 
@@ -766,25 +764,25 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
                     Debug.Log("玩家死亡，游戏结束");
 
                     DeathProfession = DicProfession.FindProfessionDic(PlayerMod.isProfession);
-                    Dictionary<string, string> dicPSC = new Dictionary<string, string>();
+                    Dictionary<string, string> deathParams = new Dictionary<string, string>();
                     //玩家死亡的属性
                     if (GameMgr.Instance.isTestPackage)
                     {
-                        dicPSC["tapTest"] = DeathProfession;
+                        deathParams["tapTest"] = DeathProfession;
                     }
                     else if (GameMgr.Instance.IsNewFantasyWorldScene())
                     {
-                        dicPSC["mofa"] = DeathProfession;
+                        deathParams["mofa"] = DeathProfession;
                     }
-                    else if (GameMgr.Instance.WHICHWORLD == 1)
+                    else if (GameMgr.Instance.WHICHWORLD == Utility.WorldType.CultivationWorld)
                     {
-                        dicPSC["xiuxian"] = DeathProfession;
+                        deathParams["xiuxian"] = DeathProfession;
                     }
                     else
                     {
-                        dicPSC["xiuxian"] = "mofaDie";
+                        deathParams["xiuxian"] = "mofaDie";
                     }
-                    UmengMgr.Instance.PlayerDeadType(dicPSC);
+                    UmengMgr.Instance.PlayerDeadType(deathParams);
 
                     //彻底清除临时天赋
                     TalentList.tempList.Clear();
@@ -901,25 +899,25 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
                 isLive = false;
 
                 DeathProfession = DicProfession.FindProfessionDic(PlayerMod.isProfession);
-                Dictionary<string, string> dicPSC_1 = new Dictionary<string, string>();
+                Dictionary<string, string> errorDeathParams = new Dictionary<string, string>();
                 //玩家死亡的属性
                 if (GameMgr.Instance.isTestPackage)
                 {
-                    dicPSC_1["tapTest"] = DeathProfession;
+                    errorDeathParams["tapTest"] = DeathProfession;
                 }
                 else if (GameMgr.Instance.IsNewFantasyWorldScene())
                 {
-                    dicPSC_1["mofa"] = DeathProfession;
+                    errorDeathParams["mofa"] = DeathProfession;
                 }
-                else if (GameMgr.Instance.WHICHWORLD == 1)
+                else if (GameMgr.Instance.WHICHWORLD == Utility.WorldType.CultivationWorld)
                 {
-                    dicPSC_1["xiuxian"] = DeathProfession;
+                    errorDeathParams["xiuxian"] = DeathProfession;
                 }
                 else
                 {
-                    dicPSC_1["xiuxian"] = "mofaDie";
+                    errorDeathParams["xiuxian"] = "mofaDie";
                 }
-                UmengMgr.Instance.PlayerDeadType(dicPSC_1);
+                UmengMgr.Instance.PlayerDeadType(errorDeathParams);
 
                 //彻底清除临时天赋
                 TalentList.tempList.Clear();
@@ -1026,10 +1024,10 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
             // label.
             string[] yesStr = data["yes"].ToString().Split('-');
             string[] noStr = data["no"].ToString().Split('-');
-            _msgClass_btn_yes_text.text = yesStr[0].ToString();
-            _msgClass_btn_no_text.text = noStr[0].ToString();
-            GameObject Btnitem = Instantiate(_msgClass_btn, _scrollContent.transform);
-            MsgClassBtnCtrl msgBtn = Btnitem.GetComponent<MsgClassBtnCtrl>();
+            _msgClass_btn_yes_text.text = yesStr[0];
+            _msgClass_btn_no_text.text = noStr[0];
+            GameObject choiceCard = Instantiate(_msgClass_btn, _scrollContent.transform);
+            MsgClassBtnCtrl msgBtn = choiceCard.GetComponent<MsgClassBtnCtrl>();
             if (data["author"].ToString() != "")
             {
                 msgBtn._id = int.Parse(data["id"].ToString());
@@ -1042,11 +1040,11 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
             {
                 msgBtn._has.gameObject.SetActive(false);
             }
-            Btnitem.transform.Find("Ctrl/Yes_Btn").GetComponent<Button>().onClick.AddListener(ClickBtnYes);
-            Btnitem.transform.Find("Ctrl/No_Btn").GetComponent<Button>().onClick.AddListener(ClickBtnNo);
+            choiceCard.transform.Find("Ctrl/Yes_Btn").GetComponent<Button>().onClick.AddListener(ClickBtnYes);
+            choiceCard.transform.Find("Ctrl/No_Btn").GetComponent<Button>().onClick.AddListener(ClickBtnNo);
             // These always point to the newest choice card. Clicks act on that card only.
-            _ctrlView = Btnitem.transform.Find("Ctrl").gameObject;
-            _clicked_Text = Btnitem.transform.Find("Clicked_Text").gameObject;
+            _ctrlView = choiceCard.transform.Find("Ctrl").gameObject;
+            _clicked_Text = choiceCard.transform.Find("Clicked_Text").gameObject;
             _ctrlView.SetActive(true);
             _clicked_Text.SetActive(false);
         }
@@ -1178,10 +1176,10 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
     /// <summary>
     /// 白
     /// </summary>
-    /// <param name="bai"></param>
-    private void BaiLuoZhuFunc(int bai, JsonData data)
+    /// <param name="picture"></param>
+    private void BaiLuoZhuFunc(int picture, JsonData data)
     {
-        switch (bai)
+        switch (picture)
         {
             case 1:
                 BaiFunc(data);
