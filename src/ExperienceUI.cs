@@ -83,13 +83,13 @@ public class ExperienceUI : MonoBehaviour
 
     private float awardTime = 3; //奖励产生的时间间隔
 
-    private Queue<int> list = new Queue<int>(); //机缘奖励队列
+    private Queue<int> awardQueue = new Queue<int>(); //机缘奖励队列
 
     private int jump = 5; //机缘奖励灵元分次飘出的次数
 
     private float delayTime = 15; //广告回调延迟时间
 
-    private int isType; // 0为什么都不返回。1为重置广告。2为机缘广告
+    private int adType; // 0为什么都不返回。1为重置广告。2为机缘广告
 
     private GameObject thisGold;
     private int thisGoldExp;
@@ -111,9 +111,9 @@ public class ExperienceUI : MonoBehaviour
 
     private void OnEnable()
     {
-        // Both handlers listen to the same event. isType, set when an ad is requested, decides
+        // Both handlers listen to the same event. adType, set when an ad is requested, decides
         // which one acts on the result.
-        EventSystems.Stimulate += stimulateCllBlck; //重置广告回调方法
+        EventSystems.Stimulate += ResetAdvCallBack; //重置广告回调方法
         EventSystems.Stimulate += AwardAdvCallBack; //机缘广告回调方法
         if (GameMgr.Instance.IsNewFantasyWorldScene())
         {
@@ -169,11 +169,10 @@ public class ExperienceUI : MonoBehaviour
         RefreshAward(); //刷新机缘
         // One queued reward is started per frame. The flag is cleared and set again within the
         // same frame, so several started coroutines can still add energy at the same time.
-        if (list.Count > 0 && isUpda)
+        if (awardQueue.Count > 0 && isUpda)
         {
             isUpda = false;
-            int count = list.Dequeue();
-            StartCoroutine(AwardUpExp(count));
+            StartCoroutine(AwardUpExp(awardQueue.Dequeue()));
             isUpda = true;
         }
     }
@@ -185,7 +184,7 @@ public class ExperienceUI : MonoBehaviour
         LocalDataMgr.Instance.SavePlayerData(playerSaveData_m); //存储玩家数据
         // These handlers must be removed here, because OnEnable adds them each time the page opens
         // and a page left subscribed would receive later ad results.
-        EventSystems.Stimulate -= stimulateCllBlck;
+        EventSystems.Stimulate -= ResetAdvCallBack;
         EventSystems.Stimulate -= AwardAdvCallBack;
     }
 
@@ -321,7 +320,7 @@ public class ExperienceUI : MonoBehaviour
         }
         AwardAdvObj.transform.Find("AwardAdvBg/BtnYes").GetComponent<Button>().onClick.AddListener(() =>
         { //机缘广告面板的是按钮点击事件
-            isType = 2;
+            adType = 2;
             ADMgr.Instance.LoadRewardVideoAd("YOUR_REWARD_VIDEO_AD_ID");
 
         });
@@ -419,7 +418,7 @@ public class ExperienceUI : MonoBehaviour
         else //无重置次数
         {
             Debug.Log("播放激励广告");
-            isType = 1;
+            adType = 1;
             ADMgr.Instance.LoadRewardVideoAd("YOUR_REWARD_VIDEO_AD_ID");
             // isOk is read right after the request is made and is cleared once it has been read.
             if (ADMgr.Instance.isOk)
@@ -441,12 +440,12 @@ public class ExperienceUI : MonoBehaviour
     /// 广告回调
     /// </summary>
     /// <param name="isOk"></param>
-    private void stimulateCllBlck(bool isOk)
+    private void ResetAdvCallBack(bool isOk)
     {
         Debug.Log("回调value：" + isOk.ToString());
-        // A failed reset ad sets the reset count to 0. A result for another ad (isType not 1)
+        // A failed reset ad sets the reset count to 0. A result for another ad (adType not 1)
         // leaves the count alone.
-        if (isOk && isType == 1) //成功播放广告了
+        if (isOk && adType == 1) //成功播放广告了
         {
             // The reward changes run through UnityMainThread, so Unity objects and save data are
             // touched from the callback that way rather than directly.
@@ -473,7 +472,7 @@ public class ExperienceUI : MonoBehaviour
             });
 
         }
-        else if (isType == 1)
+        else if (adType == 1)
         { //广告失败了
             playerSaveData_m.resetUnmber = 0; //广告回调没成功返回false标记重置次数
         }
@@ -481,7 +480,7 @@ public class ExperienceUI : MonoBehaviour
 
     private void AwardAdvCallBack(bool isOk)
     {
-        if (isOk && isType == 2) //机缘广告开启成功了
+        if (isOk && adType == 2) //机缘广告开启成功了
         {
             UnityMainThread.Execute(() =>
             {
@@ -492,7 +491,7 @@ public class ExperienceUI : MonoBehaviour
                 {
                     parms.Add("mofa", "jiyuan");
                 }
-                else if (GameMgr.Instance.WHICHWORLD == 1)
+                else if (GameMgr.Instance.WHICHWORLD == Utility.WorldType.CultivationWorld)
                 {
                     parms.Add("xiuxian", "jiyuan");
                 }
@@ -504,7 +503,7 @@ public class ExperienceUI : MonoBehaviour
                 // The award count is decremented here as well, as with a plain orb.
                 playerSaveData_m.localAwardNumber--;
                 UmengMgr.Instance.submit_payment("机缘");
-                list.Enqueue(thisGoldExp);
+                awardQueue.Enqueue(thisGoldExp);
                 isUpda = true;
                 LocalDataMgr.Instance.SavePlayerData(playerSaveData_m);
                 AwardAdvObj.gameObject.SetActive(false);
@@ -544,9 +543,9 @@ public class ExperienceUI : MonoBehaviour
             // while 300 stored moves 20 and leaves 280.
             if (playerSaveData_m.unExperience < upgradeProgressExp / 50)
             { //既待使用不够进度条的50分之一，这时进度条进度加上待使用，待使用等于0
-                int tep = playerSaveData_m.unExperience;
+                int remainingExp = playerSaveData_m.unExperience;
                 playerSaveData_m.unExperience -= playerSaveData_m.unExperience;
-                playerSaveData_m.useProgressExp += tep;
+                playerSaveData_m.useProgressExp += remainingExp;
             }
             else
             { //待使用经验值大于 进度条经验值的1/50，爆单
@@ -661,8 +660,7 @@ public class ExperienceUI : MonoBehaviour
             if (ButtonLongPress.Instence.isOnlyOnClick == 0 || !absorb.activeInHierarchy && playerSaveData_m.unExperience != 0)
             {
                 transform.parent.parent.Find("Audio/UpLingYuanAudio").GetComponent<AudioSource>().Play(); //音效
-                GameObject absorb1 = absorb; //预制体赋值
-                absorbClone = Instantiate(absorb1, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni")
+                absorbClone = Instantiate(absorb, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni")
                     .transform); //实例化特效预制体克隆体
                 absorbClone.transform.localPosition = ChangePosition(
                     transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni").position); //局部坐标等于身体特效位置转换
@@ -688,8 +686,7 @@ public class ExperienceUI : MonoBehaviour
         if (playerSaveData_m.unExperience != 0)
         {
             transform.parent.parent.Find("Audio/UpLingYuanAudio").GetComponent<AudioSource>().Play(); //音效
-            GameObject absorb1 = absorb; //预制体赋值
-            absorbCloneTwo = Instantiate(absorb1, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni")
+            absorbCloneTwo = Instantiate(absorb, transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni")
                 .transform); //实例化特效预制体克隆体
             absorbCloneTwo.transform.localPosition = ChangePosition(
                 transform.Find("BodyAndAttribute/BodyImAndAni/InstantiateAni").position);
@@ -844,9 +841,9 @@ public class ExperienceUI : MonoBehaviour
     /// <summary>
     /// 发射按钮
     /// </summary>
-    /// <param name="WOrG">广告或什么都不返回。0为什么都不返回。1为机缘广告</param>
+    /// <param name="awardType">广告或什么都不返回。0为什么都不返回。1为机缘广告</param>
     /// <param name="awardObj">奖励按钮实例化引用</param>
-    private void FireAwardBtn(int WOrG, GameObject awardObj, bool LorR)
+    private void FireAwardBtn(int awardType, GameObject awardObj, bool fromLeft)
     {
         int awardUpExp;
         int awardExp; //奖励的经验
@@ -854,9 +851,9 @@ public class ExperienceUI : MonoBehaviour
         // so left starts end at the right and right starts end at the left.
         GameObject awardBtnObjClone = Instantiate(awardObj, transform.Find("Award")
             .transform); //实例化奖励预制体
-        LoadAwardPosition(LorR); //载入奖励位置
+        LoadAwardPosition(fromLeft); //载入奖励位置
         awardBtnObjClone.transform.localPosition = startAwardPos; //按钮出生点 
-        if (WOrG == 0)
+        if (awardType == 0)
         {//什么都不返回
             // The plain reward is wAwardPro percent of the requirement plus 5 per level. With a
             // requirement of 1000, wAwardPro 10 and level 20, this is 100 + 100 = 200. The shown
@@ -878,18 +875,18 @@ public class ExperienceUI : MonoBehaviour
         }
 
         awardBtnObjClone.transform.Find("Text").GetComponent<Text>().text = awardUpExp.ToString(); //设置按钮上展示的文本
-        // The clone captures WOrG, awardExp and awardUpExp, so each orb pays the values drawn when
+        // The clone captures awardType, awardExp and awardUpExp, so each orb pays the values drawn when
         // it spawned.
         awardBtnObjClone.GetComponent<Button>().onClick.AddListener(() =>
         { //奖励按钮点击事件
-            if (WOrG == 0)
+            if (awardType == 0)
             {//什么都不返回
                 // A plain orb is paid at once. The count is spent and the value is queued for
                 // AwardUpExp, which adds it to stored energy in parts.
-                BoomAward(awardBtnObjClone, jump, WOrG);
+                BoomAward(awardBtnObjClone, jump, awardType);
                 InstantiItemEff(awardBtnObjClone);
                 playerSaveData_m.localAwardNumber--;
-                list.Enqueue(awardUpExp);
+                awardQueue.Enqueue(awardUpExp);
                 isUpda = true;
                 LocalDataMgr.Instance.SavePlayerData(playerSaveData_m); //记录灵元
                 Destroy(awardBtnObjClone);
@@ -907,10 +904,10 @@ public class ExperienceUI : MonoBehaviour
 
         });
 
-        AwardExpBezierObj experienceBgmBall = awardBtnObjClone.GetComponent<AwardExpBezierObj>(); //获取奖励光球脚本
-        experienceBgmBall.starPos = startAwardPos; //初始位置
-        experienceBgmBall.curvPos = curveAwardPos; //角位置
-        experienceBgmBall.enPos = endAwardPos; //终点位置
+        AwardExpBezierObj awardBallScript = awardBtnObjClone.GetComponent<AwardExpBezierObj>(); //获取奖励光球脚本
+        awardBallScript.starPos = startAwardPos; //初始位置
+        awardBallScript.curvPos = curveAwardPos; //角位置
+        awardBallScript.enPos = endAwardPos; //终点位置
     }
 
     private IEnumerator AwardUpExp(int awardExp)
@@ -919,25 +916,25 @@ public class ExperienceUI : MonoBehaviour
         // The reward is added in jump equal parts, with the remainder last, so the total always
         // equals awardExp. For example, 103 with jump 5 adds 20 five times, 0.1 s apart after a 1
         // s wait, then adds 3.
-        int onetime = awardExp / jump;
-        int lasttime = awardExp % jump;
+        int partExp = awardExp / jump;
+        int restExp = awardExp % jump;
         for (int i = 0; i < jump; i++)
         {
-            playerSaveData_m.unExperience += onetime;
+            playerSaveData_m.unExperience += partExp;
             yield return new WaitForSeconds(0.1f);
         }
 
-        playerSaveData_m.unExperience += lasttime;
+        playerSaveData_m.unExperience += restExp;
     }
 
     /// <summary>
     /// 读取奖励
     /// </summary>
-    /// <param name="LorR"></param>
-    private void LoadAwardPosition(bool LorR)
+    /// <param name="fromLeft"></param>
+    private void LoadAwardPosition(bool fromLeft)
     {
         //起点位置
-        if (LorR)
+        if (fromLeft)
         {
             startAwardPos = ChangePosition(transform.Find("Award/StartPositionLift").transform.position);
         }
@@ -950,7 +947,7 @@ public class ExperienceUI : MonoBehaviour
         curveAwardPos = ChangePosition(transform.Find("Award/CurvePosition").transform.position);
 
         //终点位置
-        if (LorR)
+        if (fromLeft)
         {
             endAwardPos = ChangePosition(transform.Find("Award/EndPositionRight").transform.position);
         }
@@ -964,15 +961,15 @@ public class ExperienceUI : MonoBehaviour
     /// 金币爆炸
     /// </summary>
     /// <param name="awardClonePosObj">奖励克隆体的位置</param>
-    private void BoomAward(GameObject awardClonePosObj, int value, int WorG)
+    private void BoomAward(GameObject awardClonePosObj, int orbCount, int awardType)
     {
-        for (int i = 0; i < value; i++)
+        for (int i = 0; i < orbCount; i++)
         {
             GameObject instantiateObj = Instantiate(JyPrefab, transform);
             // A trail time of 0 means nothing is drawn between the spawn point and the start of
             // the path.
             instantiateObj.transform.Find("Trail").transform.GetComponent<TrailRenderer>().time = 0;
-            if (WorG == 0)
+            if (awardType == 0)
             {
                 LoadBoomPos(awardClonePosObj);
             }
@@ -1017,9 +1014,9 @@ public class ExperienceUI : MonoBehaviour
     /// <param name="awardClone">克隆丹、仙果、奶奶小人所在的奖励</param>
     public void InstantiItemEff(GameObject awardClone)
     {
-        GameObject instBg =
+        GameObject effectClone =
             Instantiate(itemEffect, awardClone.transform.position, Quaternion.identity, transform); //实例化
         // The flash lasts 0.6 s, and the burst orbs last 1.2 s.
-        Destroy(instBg, 0.6f); //释放
+        Destroy(effectClone, 0.6f); //释放
     }
 }
