@@ -16,13 +16,13 @@ public class AESEncrypt
         byte[] keyArray = UTF8Encoding.UTF8.GetBytes(key);
         byte[] toEncryptArray = UTF8Encoding.UTF8.GetBytes(toEncrypt);
 
-        RijndaelManaged rDel = new RijndaelManaged();
-        rDel.Key = keyArray;
-        rDel.Mode = CipherMode.ECB;
-        rDel.Padding = PaddingMode.PKCS7;
+        RijndaelManaged rijndael = new RijndaelManaged();
+        rijndael.Key = keyArray;
+        rijndael.Mode = CipherMode.ECB;
+        rijndael.Padding = PaddingMode.PKCS7;
 
-        ICryptoTransform cTransform = rDel.CreateEncryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        ICryptoTransform cryptoTransform = rijndael.CreateEncryptor();
+        byte[] resultArray = cryptoTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
 
         return Convert.ToBase64String(resultArray, 0, resultArray.Length);
     }
@@ -36,15 +36,15 @@ public class AESEncrypt
     public static string Decrypt(string toDecrypt, string key)
     {
         byte[] keyArray = UTF8Encoding.UTF8.GetBytes(key);
-        byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+        byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
 
-        RijndaelManaged rDel = new RijndaelManaged();
-        rDel.Key = keyArray;
-        rDel.Mode = CipherMode.ECB;
-        rDel.Padding = PaddingMode.PKCS7;
+        RijndaelManaged rijndael = new RijndaelManaged();
+        rijndael.Key = keyArray;
+        rijndael.Mode = CipherMode.ECB;
+        rijndael.Padding = PaddingMode.PKCS7;
 
-        ICryptoTransform cTransform = rDel.CreateDecryptor();
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        ICryptoTransform cryptoTransform = rijndael.CreateDecryptor();
+        byte[] resultArray = cryptoTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
         return UTF8Encoding.UTF8.GetString(resultArray);
     }

@@ -34,14 +34,11 @@ public class LoadReadTalent : MonoBehaviour
         // empty final line makes int.Parse throw.
         arrayTalentData = new List<string[]>();
 
-        string path = "";
-
-        string xiuXianName = "XiuxianTalent.csv";
-        path = xiuXianName;
+        string path = "XiuxianTalent.csv";
         double size;
-        string TempData;
-        LocalDataMgr.Instance.ReadStreamingAssetsData(path, out size, out TempData);
-        string[] arrayData = TempData.Split(new char[] { '\n' });
+        string fileText;
+        LocalDataMgr.Instance.ReadStreamingAssetsData(path, out size, out fileText);
+        string[] arrayData = fileText.Split(new char[] { '\n' });
 
         for (int i = 0; i < arrayData.Length; i++)
         {
@@ -71,9 +68,9 @@ public class LoadReadTalent : MonoBehaviour
         // every talent is hidden or the list is empty.
         for (int i = 0; i < 10; i++)
         {
-            int list = Random.Range(0, Instance.talentList.Count);
+            int index = Random.Range(0, Instance.talentList.Count);
 
-            if (Instance.talentList[list].hiddent != 1)
+            if (Instance.talentList[index].hiddent != 1)
             {
                 if (TalentList.talentList.Count > 0)
                 {
@@ -81,7 +78,7 @@ public class LoadReadTalent : MonoBehaviour
                     for (int j = 0; j < TalentList.talentList.Count; j++)
                     {
                         //判断是否有重复天赋
-                        if (Instance.talentList[list].id == TalentList.talentList[j].id)
+                        if (Instance.talentList[index].id == TalentList.talentList[j].id)
                         {
                             isRepeat = true;
                             break;
@@ -90,12 +87,12 @@ public class LoadReadTalent : MonoBehaviour
                     if (!isRepeat)
                     {
                         //本阶段天赋数量
-                        TalentList.talentList.Add(Instance.talentList[list]);
+                        TalentList.talentList.Add(Instance.talentList[index]);
                     }
                 }
                 else
                 {
-                    TalentList.talentList.Add(Instance.talentList[list]);
+                    TalentList.talentList.Add(Instance.talentList[index]);
                 }
             }
             else

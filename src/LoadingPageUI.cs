@@ -145,35 +145,35 @@ public class LoadingPageUI : MonoBehaviour
     /// </summary>
     private void GetAppVersion()
     {
-        http http = new http();
-        http.id = 11;
+        http request = new http();
+        request.id = 11;
         slider.value = 0f;
         // Both branches pick the same URL.
         string url = ((!GameMgr.Instance.IsNewFantasyWorldScene()) ? Utility.XIUXIANEVENTSVERSION : Utility.XIUXIANEVENTSVERSION);
-        HttpRequest.Instance.HttpPost(url, http, "POST", delegate(bool isOk, string res)
+        HttpRequest.Instance.HttpPost(url, request, "POST", delegate(bool isOk, string res)
         {
             // An empty success response is handled as a failure, so loading still ends.
             if (isOk && res != "")
             {
                 // Versions are compared as floats, so "1.10" reads as 1.1 and is not newer
                 // than "1.9".
-                float num = float.Parse(JObject.Parse(res)["data"][0]["nowresions"].ToString());
+                float worldVersion = float.Parse(JObject.Parse(res)["data"][0]["nowresions"].ToString());
                 MagicVersion = float.Parse(JObject.Parse(res)["data"][0]["mofaresions"].ToString());
                 XiuXianTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["nowtalent"].ToString());
                 MagicTalentVersion = float.Parse(JObject.Parse(res)["data"][0]["mofatalent"].ToString());
                 GameMgr.Instance.GetNotice = JObject.Parse(res)["data"][0]["notice"].ToString();
-                string[] collection = JObject.Parse(res)["data"][0]["delid"].ToString().Split(',');
+                string[] deleteIds = JObject.Parse(res)["data"][0]["delid"].ToString().Split(',');
                 // Ids are appended on every call, so repeated calls can add duplicates.
-                GameMgr.Instance.DeadIdList.AddRange(collection);
+                GameMgr.Instance.DeadIdList.AddRange(deleteIds);
                 if (GameMgr.Instance.IsNewFantasyWorldScene())
                 {
                     GetMagicAppVersion();
                 }
                 else if (compareVersion(appVersion, "1.1.5"))
                 {
-                    if (num > float.Parse(GameMgr.Instance._gameSystem.version))
+                    if (worldVersion > float.Parse(GameMgr.Instance._gameSystem.version))
                     {
-                        GetWorldData(num);
+                        GetWorldData(worldVersion);
                     }
                     else
                     {
@@ -182,9 +182,9 @@ public class LoadingPageUI : MonoBehaviour
                         SwichWorldTalents(1);
                     }
                 }
-                else if (num > float.Parse(GameMgr.Instance._gameSystem.version))
+                else if (worldVersion > float.Parse(GameMgr.Instance._gameSystem.version))
                 {
-                    GetWorldDataOldUrl(num);
+                    GetWorldDataOldUrl(worldVersion);
                 }
                 else
                 {
@@ -250,10 +250,10 @@ public class LoadingPageUI : MonoBehaviour
     /// </summary>
     private void GetWorldData(float version)
     {
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("pid", Utility.XIUXIANWORLD.ToString());
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("pid", Utility.XIUXIANWORLD.ToString());
         slider.value = 0f;
-        HttpRequest.Instance.StartGet(Utility.XIUXIANTURL, dictionary, "GET", delegate(bool isOk, string res)
+        HttpRequest.Instance.StartGet(Utility.XIUXIANTURL, parameters, "GET", delegate(bool isOk, string res)
         {
             if (isOk && res != "")
             {
@@ -282,10 +282,10 @@ public class LoadingPageUI : MonoBehaviour
 
     private void GetMagicWorldData(float version)
     {
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("pid", Utility.MAGICWORLD.ToString());
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("pid", Utility.MAGICWORLD.ToString());
         slider.value = 0f;
-        HttpRequest.Instance.StartGet(Utility.MOFAEVENTSVERSION, dictionary, "GET", delegate(bool isOk, string res)
+        HttpRequest.Instance.StartGet(Utility.MOFAEVENTSVERSION, parameters, "GET", delegate(bool isOk, string res)
         {
             if (isOk && res != "")
             {
@@ -315,10 +315,10 @@ public class LoadingPageUI : MonoBehaviour
     /// </summary>
     private void GetWorldDataOldUrl(float version)
     {
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("pid", GameMgr.Instance.WORLDID.ToString());
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("pid", GameMgr.Instance.WORLDID.ToString());
         slider.value = 0f;
-        HttpRequest.Instance.StartGet(Utility.UCOMMIT, dictionary, "POST", delegate(bool isOk, string res)
+        HttpRequest.Instance.StartGet(Utility.UCOMMIT, parameters, "POST", delegate(bool isOk, string res)
         {
             if (isOk && res != "")
             {
@@ -350,9 +350,9 @@ public class LoadingPageUI : MonoBehaviour
     /// </summary>
     private bool compareVersion(string version1, string version2)
     {
-        Version version3 = new Version(version1);
-        Version version4 = new Version(version2);
-        if (version3 >= version4)
+        Version first = new Version(version1);
+        Version second = new Version(version2);
+        if (first >= second)
         {
             return true;
         }
@@ -362,10 +362,10 @@ public class LoadingPageUI : MonoBehaviour
     public void HttpsTalentData()
     {
         string timeStamps = Utility.GetTimeStamps();
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("sign", Utility.UserMd5Post(timeStamps, isNewWorld: false));
-        dictionary.Add("time", timeStamps);
-        HttpRequest.Instance.HttpPost(Utility.XIUXIANTALENTS, dictionary, "POST", delegate(bool isOk, string res)
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("sign", Utility.UserMd5Post(timeStamps, isNewWorld: false));
+        parameters.Add("time", timeStamps);
+        HttpRequest.Instance.HttpPost(Utility.XIUXIANTALENTS, parameters, "POST", delegate(bool isOk, string res)
         {
             if (isOk)
             {
@@ -391,10 +391,10 @@ public class LoadingPageUI : MonoBehaviour
     public void HttpsMagicTalentData()
     {
         string timeStamps = Utility.GetTimeStamps();
-        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        dictionary.Add("sign", Utility.UserMd5Post(timeStamps, isNewWorld: false));
-        dictionary.Add("time", timeStamps);
-        HttpRequest.Instance.StartGet(Utility.MOHUANTURL, dictionary, "GET", delegate(bool isOk, string res)
+        Dictionary<string, string> parameters = new Dictionary<string, string>();
+        parameters.Add("sign", Utility.UserMd5Post(timeStamps, isNewWorld: false));
+        parameters.Add("time", timeStamps);
+        HttpRequest.Instance.StartGet(Utility.MOHUANTURL, parameters, "GET", delegate(bool isOk, string res)
         {
             if (isOk)
             {
@@ -452,14 +452,14 @@ public class LoadingPageUI : MonoBehaviour
 
     public void RedBagHttpPost()
     {
-        HttpRedBag http = new HttpRedBag();
+        HttpRedBag request = new HttpRedBag();
         string timeStamps = Utility.GetTimeStamps();
-        http.id = 2;
-        http.sign = Utility.UserMd5Post(timeStamps, isNewWorld: false);
-        http.time = timeStamps;
+        request.id = 2;
+        request.sign = Utility.UserMd5Post(timeStamps, isNewWorld: false);
+        request.time = timeStamps;
         // Returned status "1" enables the reward event and fetches its settings; anything else or
         // a failure turns it off.
-        HttpRequest.Instance.HttpPost("https://game.example/app/rawardswitch/", http, "POST", delegate(bool isOk, string res)
+        HttpRequest.Instance.HttpPost("https://game.example/app/rawardswitch/", request, "POST", delegate(bool isOk, string res)
         {
             if (isOk)
             {
@@ -484,11 +484,11 @@ public class LoadingPageUI : MonoBehaviour
 
     public void RedBagHttpPostData()
     {
-        HttpRedBagData http = new HttpRedBagData();
+        HttpRedBagData request = new HttpRedBagData();
         string timeStamps = Utility.GetTimeStamps();
-        http.sign = Utility.UserMd5Post(timeStamps, isNewWorld: false);
-        http.time = timeStamps;
-        HttpRequest.Instance.HttpPost("https://game.example/app/award/", http, "POST", delegate(bool isOk, string res)
+        request.sign = Utility.UserMd5Post(timeStamps, isNewWorld: false);
+        request.time = timeStamps;
+        HttpRequest.Instance.HttpPost("https://game.example/app/award/", request, "POST", delegate(bool isOk, string res)
         {
             if (isOk)
             {

@@ -36,12 +36,12 @@ public static class ScreenLoaclTalent
         pool.RemoveAll(t => t.hiddent == 1 || TalentList.talentList.Exists(x => x.id == t.id));
         while (TalentList.talentList.Count < 10 && pool.Count > 0)
         {
-            int all = 0;
+            int totalWeight = 0;
             foreach (TalentData talent in pool)
             {
-                all += System.Math.Max(talent.weight, 1);
+                totalWeight += System.Math.Max(talent.weight, 1);
             }
-            int pick = UnityEngine.Random.Range(0, all);
+            int pick = UnityEngine.Random.Range(0, totalWeight);
             for (int i = 0; i < pool.Count; i++)
             {
                 pick -= System.Math.Max(pool[i].weight, 1);
