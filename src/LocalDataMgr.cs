@@ -335,8 +335,8 @@ public class LocalDataMgr : MonoBehaviour
         var path = string.Format("{0}/Config.txt", Application.persistentDataPath);
         if (IsPathHas(path))
         {
-            string temp = File.ReadAllText(path);
-            List<string> savedData = new List<string>(temp.Split(","[0]));
+            string savedText = File.ReadAllText(path);
+            List<string> savedData = new List<string>(savedText.Split(","[0]));
             var tempPlayerSaveData = LoadPlayerData();
             GameMgr.Instance.playerSaveData.powerAtt = 0;
             GameMgr.Instance.playerSaveData.wisdomAtt = 0;
@@ -460,11 +460,10 @@ public class LocalDataMgr : MonoBehaviour
     /// <summary>
     /// 存储女性角色
     /// </summary>
-    /// <param name="friendsList"></param>
-    public void SaveFriendsData(FriendsSaveData friendsList)
+    /// <param name="friendsSaveData"></param>
+    public void SaveFriendsData(FriendsSaveData friendsSaveData)
     {
-        string saveData = "";
-        saveData = JsonUtility.ToJson(friendsList, true);
+        string saveData = JsonUtility.ToJson(friendsSaveData, true);
         WriteLoaclPath("FriendsShip.sav", saveData);
 
         GameMgr.Instance.friendsSaveData = LoadFriendsData();
@@ -641,8 +640,7 @@ public class LocalDataMgr : MonoBehaviour
     /// <param name="awardData"></param>
     public void SaveRedEnvelopeData(RedEnvelopeRainSaveData awardData)
     {
-        string saveData = "";
-        saveData = JsonUtility.ToJson(awardData, true);
+        string saveData = JsonUtility.ToJson(awardData, true);
         WriteLoaclPath("RedEnvelope.sav", saveData);
         GameMgr.Instance.awardData = LoadRedEnvelopeData();
     }
@@ -695,8 +693,7 @@ public class LocalDataMgr : MonoBehaviour
         }
         else
         {
-            string saveData = "";
-            saveData = JsonUtility.ToJson(choseWorldData, true);
+            string saveData = JsonUtility.ToJson(choseWorldData, true);
             WriteLoaclPath("ChoseWorld.sav", saveData);
             GameMgr.Instance.choseWorldData = LoadChoseWorldData();
         }
@@ -709,7 +706,7 @@ public class LocalDataMgr : MonoBehaviour
     public ChoseWorldSaveData LoadChoseWorldData()
     {
         string savePath = string.Format("{0}/{1}", PERSISTENT_PATH, "ChoseWorld.sav");
-        ChoseWorldSaveData friendsSaveData;
+        ChoseWorldSaveData choseWorldSaveData;
         // Reading also creates the file with defaults (5, 0, 5), so a save file exists after the
         // first load.
         if (!IsPathHas(savePath))
@@ -723,17 +720,17 @@ public class LocalDataMgr : MonoBehaviour
         }
         try
         {
-            friendsSaveData = JsonUtility.FromJson<ChoseWorldSaveData>(ReadLoaclPath(savePath));
+            choseWorldSaveData = JsonUtility.FromJson<ChoseWorldSaveData>(ReadLoaclPath(savePath));
         }
         catch (Exception e)
         {
             Debug.Log(e);
             // A malformed file is replaced by the defaults, as a missing one is.
             File.Delete(savePath);
-            friendsSaveData = LoadChoseWorldData();
+            choseWorldSaveData = LoadChoseWorldData();
         }
 
-        return friendsSaveData;
+        return choseWorldSaveData;
     }
     #endregion
 
