@@ -301,7 +301,7 @@ public class GameMgr : MonoBehaviour
     [HideInInspector]
     public List<int> worldId = new List<int>()
     {
-        {1000001 },{2000001 }
+        {Utility.MAGICWORLD },{Utility.XIUXIANWORLD }
     };
     [HideInInspector]
     public List<string> worldPath = new List<string>()
@@ -329,18 +329,18 @@ public class GameMgr : MonoBehaviour
     /// </summary>
     public void ChangeWorld()
     {
-        int num;
+        int worldIndex;
         if (IsNewFantasyWorldScene())
         {
-            num = 0;
+            worldIndex = 0;
             GetRes = GetMagicRes;
         }
         else
         {
-            // Random.Range with int arguments excludes the upper bound, so with two worlds num is
-            // 0 or 1.
-            num = UnityEngine.Random.Range(0, worldId.Count);
-            if (num == 0)
+            // Random.Range with int arguments excludes the upper bound, so with two worlds worldIndex
+            // is 0 or 1.
+            worldIndex = UnityEngine.Random.Range(0, worldId.Count);
+            if (worldIndex == 0)
             {
                 GetRes = GetMagicRes;
             }
@@ -349,14 +349,14 @@ public class GameMgr : MonoBehaviour
                 GetRes = GetXiuXianRes;
             }
 
-            Debug.Log("随机世界：" + num);
+            Debug.Log("随机世界：" + worldIndex);
         }
-        Instance.WORLDID = worldId[num];
-        Instance.WORLDPATH = worldPath[num];
+        Instance.WORLDID = worldId[worldIndex];
+        Instance.WORLDPATH = worldPath[worldIndex];
         // The shared talent list is cleared before it is refilled, so talents from the previous
         // world are never carried over.
         TalentList.talentList.Clear();
-        if (num == 0)
+        if (worldIndex == 0)
         {
             Instance.WORLDPLAYDATA = Instance.MagicWorldData;
             // Both branches pass res, which was just set from the magic or xiuxian text above;
@@ -782,7 +782,7 @@ public class GameMgr : MonoBehaviour
 
     public void ShowInterVideo()
     {
-        // Random.Range(0, 10) is an int from 0 to 9, so num is 0.0–0.9 in steps of 0.1. A Shiping
+        // Random.Range(0, 10) is an int from 0 to 9, so the roll is 0.0–0.9 in steps of 0.1. A Shiping
         // of 0.3 shows the ad 3 times in 10, and 0 never shows it.
         if (UnityEngine.Random.Range(0, 10) * 0.1f < Shiping)
         {
@@ -797,18 +797,18 @@ public class GameMgr : MonoBehaviour
     /// </summary>
     public void ByChipingLerp(bool result = false)
     {
-        float num = UnityEngine.Random.Range(0, 10);
-        num *= 0.1f;
+        float roll = UnityEngine.Random.Range(0, 10);
+        roll *= 0.1f;
         if (result)
         {
-            if (num < jiesuan)
+            if (roll < jiesuan)
             {
                 ADMgr.Instance.LoadInterImage("YOUR_INTER_IMAGE_AD_ID", guanbi);
             }
         }
         else
         {
-            if (num < qiehuan)
+            if (roll < qiehuan)
             {
                 ADMgr.Instance.LoadInterImage("YOUR_INTER_IMAGE_AD_ID", guanbi);
             }

@@ -64,11 +64,11 @@ public static class GameStart
         {
             EngineLoop.Step();
             string page = "";
-            foreach (GameObject item in _gameMgr.GamePage)
+            foreach (GameObject gamePage in _gameMgr.GamePage)
             {
-                if (item != null && item.activeSelf)
+                if (gamePage != null && gamePage.activeSelf)
                 {
-                    page += (page == "" ? "" : "+") + item.name;
+                    page += (page == "" ? "" : "+") + gamePage.name;
                 }
             }
             if (page != _page)
@@ -548,10 +548,10 @@ public static class GameStart
 
     private static GameObject BezierPrefab(Transform prefabs, string name)
     {
-        GameObject item = Node(prefabs, name);
-        item.AddComponent<ExperienceBezierObj>();
-        Node(item.transform, "Trail").AddComponent<TrailRenderer>();
-        return item;
+        GameObject prefab = Node(prefabs, name);
+        prefab.AddComponent<ExperienceBezierObj>();
+        Node(prefab.transform, "Trail").AddComponent<TrailRenderer>();
+        return prefab;
     }
 
     /// <summary>

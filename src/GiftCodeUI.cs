@@ -219,10 +219,10 @@ public class GiftCodeUI : MonoBehaviour
             // panel if it moved.
             PosLoad();
             propClone.transform.localPosition = startPos;
-            PropBezierObj component = propClone.GetComponent<PropBezierObj>();
-            component.starPos = startPos;
-            component.curvPos = curvePos;
-            component.enPos = endPos;
+            PropBezierObj propBezier = propClone.GetComponent<PropBezierObj>();
+            propBezier.starPos = startPos;
+            propBezier.curvPos = curvePos;
+            propBezier.enPos = endPos;
         }
         endPosText.GetComponent<Image>().transform.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
         if (isLingyuan)

@@ -36,7 +36,7 @@ public class LoadSavedBg : MonoBehaviour, IPointerClickHandler, IEventSystemHand
         LocalDataMgr.Instance.SavePlayingSaveData("");
         if (GameMgr.Instance.IsNewFantasyWorldScene())
         {
-            GameMgr.Instance.WHICHWORLD = 0;
+            GameMgr.Instance.WHICHWORLD = Utility.WorldType.FantasyWorld;
             GameMgr.Instance.GetRes = GameMgr.Instance.GetMagicRes;
             GameMgr.Instance.WORLDPLAYDATA = GameMgr.Instance.MagicWorldData;
             GameMgr.Instance.WORLDID = GameMgr.Instance.worldId[0];
@@ -64,10 +64,10 @@ public class LoadSavedBg : MonoBehaviour, IPointerClickHandler, IEventSystemHand
         // Ids other than these two leave WORLDPLAYDATA as it was.
         switch (GameMgr.Instance.WORLDID)
         {
-        case 1000001:
+        case Utility.MAGICWORLD:
             GameMgr.Instance.WORLDPLAYDATA = GameMgr.Instance.MagicWorldData;
             break;
-        case 2000001:
+        case Utility.XIUXIANWORLD:
             GameMgr.Instance.WORLDPLAYDATA = GameMgr.Instance.XiuxianWorldDara;
             break;
         }

@@ -708,13 +708,13 @@ public class LoginUI : MonoBehaviour
         }
         else
         {
-            string str = "";
+            string savedNotice = "";
             // The notice text is saved after it is shown, so the same text opens automatically
             // once and afterwards only from the button.
             if (PlayerPrefs.HasKey("notice"))
             {
-                str = PlayerPrefs.GetString("notice");
-                if (GameMgr.Instance.GetNotice != str)
+                savedNotice = PlayerPrefs.GetString("notice");
+                if (GameMgr.Instance.GetNotice != savedNotice)
                 {
                     GameMgr.Instance.OpenNotice(GameMgr.Instance.GetNotice);
                     PlayerPrefs.SetString("notice", GameMgr.Instance.GetNotice);
