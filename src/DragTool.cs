@@ -8,7 +8,7 @@ using DG.Tweening;
 public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandler,IPointerUpHandler,IPointerDownHandler
 {
     UnityEngine.UI.Image image;
-    GameObject go;
+    GameObject dragCopy;
     public GameObject itemEffect;
     ScrollRect scrollRect;
 
@@ -72,9 +72,9 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
     {
         mCurTime = 0;
         mIsDown = true;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent.parent.parent.parent.parent.parent.parent.parent.GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out Vector2 _vec);
-        mPrevPos = _vec;
-        mCurPos = _vec;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent.parent.parent.parent.parent.parent.parent.parent.GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out Vector2 localPoint);
+        mPrevPos = localPoint;
+        mCurPos = localPoint;
         FriendsShipUIExcept.Instance.GiveGiftTipsObj.transform.Find("Image").GetComponent<Image>().DOFade(1f, 0.3f);
 
 
@@ -114,36 +114,36 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
         mIsDown = false;
 
         haveGift = true;
-        go = Instantiate(eventData.pointerDrag.gameObject);
-        go.transform.SetParent(eventData.pointerDrag.transform.parent.parent.parent.parent.parent);
-        go.GetComponent<DragTool>().enabled = false;
-        go.transform.Find("GiftIm").gameObject.SetActive(false);
-        go.transform.Find("GiftText").gameObject.SetActive(false);
+        dragCopy = Instantiate(eventData.pointerDrag.gameObject);
+        dragCopy.transform.SetParent(eventData.pointerDrag.transform.parent.parent.parent.parent.parent);
+        dragCopy.GetComponent<DragTool>().enabled = false;
+        dragCopy.transform.Find("GiftIm").gameObject.SetActive(false);
+        dragCopy.transform.Find("GiftText").gameObject.SetActive(false);
 
-        go.transform.localPosition = Vector3.zero;
-        go.transform.localScale = new Vector3(1.2f, 1.2f, 1);
-        UnityEngine.UI.Image m_image = go.AddComponent<UnityEngine.UI.Image>();
-        m_image.sprite = image.sprite;
-        m_image.SetNativeSize();
-        m_image.raycastTarget = false;
+        dragCopy.transform.localPosition = Vector3.zero;
+        dragCopy.transform.localScale = new Vector3(1.2f, 1.2f, 1);
+        UnityEngine.UI.Image copyImage = dragCopy.AddComponent<UnityEngine.UI.Image>();
+        copyImage.sprite = image.sprite;
+        copyImage.SetNativeSize();
+        copyImage.raycastTarget = false;
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        if(go == null)
+        if(dragCopy == null)
         {
             scrollRect.OnDrag(eventData);
             haveGift = false;
             return;
         }
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent.parent.parent.parent.parent.parent.parent.parent.GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out Vector2 _vec);
-        go.transform.localPosition = _vec;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent.parent.parent.parent.parent.parent.parent.parent.GetComponent<RectTransform>(), Input.mousePosition, Camera.main, out Vector2 localPoint);
+        dragCopy.transform.localPosition = localPoint;
     }
 
     public void OnEndDrag(PointerEventData eventData)
     {
         Debug.Log(eventData.pointerEnter);
-        if (go == null)
+        if (dragCopy == null)
         {
             scrollRect.OnEndDrag(eventData);
             haveGift = false;
@@ -151,14 +151,14 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
         }
         if(eventData.pointerEnter == null)
         {
-            Destroy(go);
+            Destroy(dragCopy);
             return;
         }
         if(!eventData.pointerCurrentRaycast.gameObject.name.Equals("GiftTarget"))
         {
             Debug.Log("送的对象不是白洛竹");
-            Destroy(go);
-            go = null;
+            Destroy(dragCopy);
+            dragCopy = null;
             return;
         }
 
@@ -170,19 +170,19 @@ public class DragTool : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHan
         }
         ItemCtrl itemCtrl = eventData.pointerDrag.GetComponent<ItemCtrl>();
         FriendsShipUIExcept.Instance.EatItemAddExp(itemCtrl.Price, itemCtrl.Exp);
-        Destroy(go);
-        go = null;
+        Destroy(dragCopy);
+        dragCopy = null;
     }
 
     public void InstantiItemEff()
     {
-        GameObject Effect = Instantiate(itemEffect, go.transform.position, Quaternion.identity, transform.parent.parent.parent.parent.parent);
-        Destroy(Effect, 0.6f);
+        GameObject effect = Instantiate(itemEffect, dragCopy.transform.position, Quaternion.identity, transform.parent.parent.parent.parent.parent);
+        Destroy(effect, 0.6f);
     }
 
     IEnumerator PlayDGAni(int giftExp)
     {
-        endPosObj.transform.position = go.transform.position;
+        endPosObj.transform.position = dragCopy.transform.position;
         endPosObj.GetComponent<Image>().transform.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
         endPosObj.transform.Find("Text").GetComponent<Text>().text = giftExp.ToString();
         yield return new WaitForSecondsRealtime(0.4f);

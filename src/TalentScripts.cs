@@ -7,8 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public class TalentScripts : MonoBehaviour
 {
-    private GameObject Obj;
-    private RectTransform ObjRect;
+    private GameObject buttonObj;
+    private RectTransform buttonRect;
     private Image image;
 
     private void Awake()
@@ -16,14 +16,14 @@ public class TalentScripts : MonoBehaviour
         // Uses the same scene-dependent hierarchy as TalentObjData.
         if (GameMgr.Instance.IsNewFantasyWorldScene())
         {
-            Obj = transform.Find("Button").gameObject;
+            buttonObj = transform.Find("Button").gameObject;
         }
         else
         {
-            Obj = transform.Find("Box/Button").gameObject;
+            buttonObj = transform.Find("Box/Button").gameObject;
         }
-        this.ObjRect = Obj.GetComponent<RectTransform>();
-        this.image = Obj.GetComponent<Image>();
+        this.buttonRect = buttonObj.GetComponent<RectTransform>();
+        this.image = buttonObj.GetComponent<Image>();
     }
 
     private void Start()
