@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// Job 2: the loading page against the server stand-in (versions, downloads, cache, reward switch),
+/// The loading page against the server stand-in (versions, downloads, cache, reward switch),
 /// offline, and the HK scene.
 /// </summary>
 public class LoadingTests
