@@ -64,7 +64,7 @@ public class LoginUI : MonoBehaviour
     /// <summary>
     /// 关于我们
     /// </summary>
-    private GameObject _cinstell;
+    private GameObject _qqGroup;
 
     /// <summary>
     /// 显示评论公告
@@ -287,7 +287,7 @@ public class LoginUI : MonoBehaviour
         });
 
 
-        _cinstell = transform.Find("Submission").gameObject;
+        _qqGroup = transform.Find("Submission").gameObject;
         BtnShowNotice = transform.Find("BtnShowNotice").GetComponent<Button>();
         // An empty notice hides the button. Otherwise the notice opens automatically only when it
         // differs from the copy saved under "notice".
@@ -519,14 +519,14 @@ public class LoginUI : MonoBehaviour
 
         if (GameMgr.Instance.IsQQGroup == "1")
         {
-            _cinstell.GetComponent<Button>().onClick.AddListener(() =>
+            _qqGroup.GetComponent<Button>().onClick.AddListener(() =>
             {
                 Application.OpenURL(GameMgr.Instance.QQUrl);
             });
         }
         else
         {
-            _cinstell.SetActive(false);
+            _qqGroup.SetActive(false);
         }
 
         // Old packages unlock the second friend entry on each start and save it right away, before
