@@ -748,12 +748,12 @@ public class GameMgr : MonoBehaviour
         GamePage[6].SetActive(false);
     }
 
-    public void ShowQuitText(string str, Color color, int fontSize = 24, float Ypox = 100, float speed = 1)
+    public void ShowQuitText(string str, Color color, int fontSize = 24, float offsetY = 100, float speed = 1)
     {
         _quitText.transform.GetComponent<Text>().text = str;
         _quitText.transform.GetComponent<Text>().color = color;
         _quitText.transform.GetComponent<Text>().fontSize = fontSize;
-        _quitText.transform.DOLocalMove(new Vector3(0, _pos.y + Ypox, 0), speed);
+        _quitText.transform.DOLocalMove(new Vector3(0, _pos.y + offsetY, 0), speed);
         // The text moves back 1.5 s later whatever the speed is, so a speed above 1.5 is cut short
         // by the return move.
         Invoke("CloseQuitText", 1.5f);

@@ -144,7 +144,7 @@ public class PlayingUI : MonoBehaviour ,IPointerClickHandler
     private void OnEnable()
     {
         // 清空广告类型
-        GameMgr.Instance.AdType = 0;
+        GameMgr.Instance.AdType = (int)AdType.None;
 
         // These subscriptions are undone in OnDisable. Without that, a disabled or destroyed
         // screen would still receive ad results and revival choices.
