@@ -875,8 +875,8 @@ public class ExperienceUI : MonoBehaviour
         }
 
         awardBtnObjClone.transform.Find("Text").GetComponent<Text>().text = awardUpExp.ToString(); //设置按钮上展示的文本
-        // The clone captures awardType, awardExp and awardUpExp, so each orb pays the values drawn when
-        // it spawned.
+        // The clone captures awardType, awardExp and awardUpExp, so each orb pays the values drawn
+        // when it spawned.
         awardBtnObjClone.GetComponent<Button>().onClick.AddListener(() =>
         { //奖励按钮点击事件
             if (awardType == 0)

@@ -337,8 +337,8 @@ public class GameMgr : MonoBehaviour
         }
         else
         {
-            // Random.Range with int arguments excludes the upper bound, so with two worlds worldIndex
-            // is 0 or 1.
+            // Random.Range with int arguments excludes the upper bound, so with two worlds
+            // worldIndex is 0 or 1.
             worldIndex = UnityEngine.Random.Range(0, worldId.Count);
             if (worldIndex == 0)
             {
@@ -782,8 +782,8 @@ public class GameMgr : MonoBehaviour
 
     public void ShowInterVideo()
     {
-        // Random.Range(0, 10) is an int from 0 to 9, so the roll is 0.0–0.9 in steps of 0.1. A Shiping
-        // of 0.3 shows the ad 3 times in 10, and 0 never shows it.
+        // Random.Range(0, 10) is an int from 0 to 9, so the roll is 0.0–0.9 in steps of 0.1. A
+        // Shiping of 0.3 shows the ad 3 times in 10, and 0 never shows it.
         if (UnityEngine.Random.Range(0, 10) * 0.1f < Shiping)
         {
             ADMgr.Instance.LoadInterVideo("YOUR_INTER_VIDEO_AD_ID");
